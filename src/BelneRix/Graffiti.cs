@@ -443,7 +443,7 @@ namespace BelneRix
         /// <summary>
         /// Returns false when no gamer is signed in on that controller.
         /// </summary>
-        public static bool CanBuyGame(PlayerIndex player)
+        public static bool CanBuyGame(this PlayerIndex player)
         {
             SignedInGamer signedIn = Gamer.SignedInGamers[player];
             if (signedIn == null)

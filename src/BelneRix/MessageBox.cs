@@ -109,7 +109,7 @@ namespace BelneRix
 
             if (timer < 300) return;
 
-            if (game.controller.IsGamePadButtonDown(PlayerIndex.One, Buttons.A))
+            if (game.controller.IsGamePadButtonDown((int)PlayerIndex.One, Buttons.A))
             {
                 // active is cleared before the handler runs, so a handler may call Show to open
                 // the box again.
@@ -120,7 +120,7 @@ namespace BelneRix
                 // Returning here means A wins when A and B are both down in the same frame.
                 return;
             }
-            if (game.controller.IsGamePadButtonDown(PlayerIndex.One, Buttons.B))
+            if (game.controller.IsGamePadButtonDown((int)PlayerIndex.One, Buttons.B))
             {
                 active = false;
                 if (cancelHandler != null)

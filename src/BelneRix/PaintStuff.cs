@@ -8,7 +8,7 @@ namespace BelneRix
     /// <summary>
     /// The paint tool in use.
     /// </summary>
-    public enum PaintState { SprayPaint, Markers, RollerPaint, Decals };
+    public enum PaintState { SprayPaint, Markers, RollerPaint, Decals, Brush = SprayPaint };
 
     /// <summary>
     /// Indicates whether we should bother to show the storage device selector UI.

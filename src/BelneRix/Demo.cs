@@ -857,18 +857,18 @@ namespace BelneRix
                     container = state.Device.OpenContainer(saveName);
                 }
 
-                // These are independent ifs on one value, so at most one operation starts. Each
-                // one calls CheckValidDevice again, and that call now passes because a device is
-                // set.
+                // One chain on one value, so at most one operation starts even though the load
+                // thread changes the value at once. Each one calls CheckValidDevice again, and that
+                // call now passes because a device is set.
                 if (storageCompleteState == StorageCompleteState.SILENTLOAD)
                 {
                     LoadGame(false);
                 }
-                if (storageCompleteState == StorageCompleteState.LOAD)
+                else if (storageCompleteState == StorageCompleteState.LOAD)
                 {
                     LoadGame(true);
                 }
-                if (storageCompleteState == StorageCompleteState.SAVE)
+                else if (storageCompleteState == StorageCompleteState.SAVE)
                 {
                     SaveGame();
                 }

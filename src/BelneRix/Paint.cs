@@ -539,6 +539,7 @@ namespace BelneRix
 		public void SetActive(bool active, Vector2 PointerPosition)
 		{
 			this.active = active;
+			this.position = PointerPosition;
 		}
 		public void ClearCanvas()
 		{

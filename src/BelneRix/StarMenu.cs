@@ -202,6 +202,9 @@ namespace BelneRix
 			: base( _game )
 		{
 			game = _game;
+			// Starts from the game's own mode, so the first toggle, made before any colour is
+			// added, builds no groups.
+			areInTrialMode = game.IsTrialMode();
 
 			// Holds the four controller indexes 0 to 3.
 			Drivers.Add(0);

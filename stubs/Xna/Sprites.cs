@@ -192,8 +192,8 @@ namespace Microsoft.Xna.Framework.Graphics
             {
                 return;
             }
-            int x0 = (int)Math.Round(sprite.Left), x1 = (int)Math.Round(sprite.Left + sprite.Width);
-            int y0 = (int)Math.Round(sprite.Top), y1 = (int)Math.Round(sprite.Top + sprite.Height);
+            int x0 = (int)Math.Floor(sprite.Left + 0.5f), x1 = (int)Math.Floor(sprite.Left + sprite.Width + 0.5f);
+            int y0 = (int)Math.Floor(sprite.Top + 0.5f), y1 = (int)Math.Floor(sprite.Top + sprite.Height + 0.5f);
             int cx0 = Math.Max(x0, 0), cx1 = Math.Min(x1, target.Width);
             int cy0 = Math.Max(y0, 0), cy1 = Math.Min(y1, target.Height);
             if (cx0 >= cx1 || cy0 >= cy1)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using BelneRix;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,18 +19,29 @@ namespace BelneRix.Tests
         public Demo Game;
         public string Output;
 
-        public GameRun(string script, bool trial = true)
+        /// <summary>
+        /// Whether the game stopped before the end of its input.
+        /// </summary>
+        public bool ExitedEarly;
+
+        public GameRun(string script, bool trial = true, Action<Demo> before = null)
         {
             Guide.SimulateTrialMode = trial;
             TextReader oldIn = Console.In;
             TextWriter oldOut = Console.Out;
             StringWriter output = new StringWriter();
-            Console.SetIn(new StringReader(script));
+            StringReader input = new StringReader(script);
+            Console.SetIn(input);
             Console.SetOut(output);
             try
             {
                 Game = new Demo();
+                if (before != null)
+                {
+                    before(Game);
+                }
                 Game.Run();
+                ExitedEarly = input.Peek() != -1;
             }
             finally
             {
@@ -38,6 +50,28 @@ namespace BelneRix.Tests
                 Guide.SimulateTrialMode = true;
                 Output = output.ToString();
             }
+        }
+
+        public static Color[] Pixels(Texture2D texture)
+        {
+            Color[] pixels = new Color[texture.Width * texture.Height];
+            texture.GetData(pixels);
+            return pixels;
+        }
+
+        public static Color Pixel(Texture2D texture, int x, int y)
+        {
+            return Pixels(texture)[y * texture.Width + x];
+        }
+
+        /// <summary>
+        /// The back buffer as the last frame left it.
+        /// </summary>
+        public Color[] Screen()
+        {
+            ResolveTexture2D screen = new ResolveTexture2D(Game.GraphicsDevice, 1024, 768, 1, SurfaceFormat.Color);
+            Game.GraphicsDevice.ResolveBackBuffer(screen);
+            return Pixels(screen);
         }
 
         public void Dispose()

@@ -750,6 +750,7 @@ namespace BelneRix
                 timer = 0.0f;
                 game.paint.SetBrush(CurrentlySelected.brushTexture);
                 game.paint2.SetBrush(CurrentlySelected.brushTexture);
+                game.projectorPaint.SetBrush(CurrentlySelected.brushTexture);
 
                 game.audioManager.PlayFX("StarMenuNav");
 
@@ -766,6 +767,7 @@ namespace BelneRix
                 timer = 0.0f;
                 game.paint.SetBrush(CurrentlySelected.brushTexture);
                 game.paint2.SetBrush(CurrentlySelected.brushTexture);
+                game.projectorPaint.SetBrush(CurrentlySelected.brushTexture);
 
                 game.audioManager.PlayFX("StarMenuNav");
             }
@@ -811,6 +813,7 @@ namespace BelneRix
                             CurrentlySelected = (StarMenuItem)Nozzles[0];
                             game.paint.SetBrush(CurrentlySelected.brushTexture);
 							game.paint2.SetBrush(CurrentlySelected.brushTexture);
+							game.projectorPaint.SetBrush(CurrentlySelected.brushTexture);
                         }
                     }
 				}

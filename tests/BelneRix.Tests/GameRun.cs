@@ -81,8 +81,8 @@ namespace BelneRix.Tests
 
         /// <summary>
         /// Idle frames until LOGO has faded to INTRO (about 450), then A, the splat transition to
-        /// the black book and B into GAME.
+        /// the black book (at most 390 frames) and B into GAME.
         /// </summary>
-        public const string ToGame = "460\n2 A\n400\n2 B\n30\n";
+        public const string ToGame = "460\n2 A\n420\n2 B\n30\n";
     }
 }

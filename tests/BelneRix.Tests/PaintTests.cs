@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
@@ -29,6 +30,64 @@ namespace BelneRix.Tests
                 int dabEnd = (int)pointer.Y + (int)paint.GetScale() + 2;
                 Assert.Equal(Color.White, GameRun.Pixel(paint.GetTexture(), (int)pointer.X, dabEnd + 100));
                 Assert.True(GameRun.Pixel(paint.GetTexture(), (int)pointer.X + 1, dabEnd + 2).R < 250, "a drip runs below the dab");
+            }
+        }
+    
+        static Color Tundra = new Color(216, 235, 242);
+
+        [Fact]
+        public void PaintMenuPicksColourGroupAndNozzleForEveryCanvas()
+        {
+            // Hold RightTrigger: DPad right to the next colour, DPad up to the next group, right
+            // stick up for the nozzles and left stick right to the second, then spray with it.
+            string script = GameRun.ToGame + "20 RightTrigger\n2 RightTrigger DPadRight\n40 RightTrigger\n2 RightTrigger DPadUp\n20 RightTrigger\n"
+                + "12 RightTrigger RightThumbstick=0,1\n5 RightTrigger RightThumbstick=0,1 LeftThumbstick=1,0\n20 RightTrigger\n5\n60 LeftTrigger\n";
+            using (GameRun run = new GameRun(script, before: game => game.Content.Load<Texture2D>("brush3").SetData(new[] { Color.Red })))
+            {
+                Assert.Contains("All | Snow White | Spray Paint", run.Output);
+                Assert.Contains("Blues | Tundra | Spray Paint", run.Output);
+                Assert.Contains("Change Nozzle | NY Fat Cap | Nozzles", run.Output);
+                foreach (Paint paint in new[] { run.Game.paint, run.Game.paint2, run.Game.projectorPaint })
+                {
+                    Assert.Equal(Tundra, paint.GetColour());
+                    Assert.Equal(PaintState.SprayPaint, paint.currentPaintState);
+                }
+                Vector2 pointer = run.Game.paint.GetPointerPosition();
+                Color dab = GameRun.Pixel(run.Game.paint.GetTexture(), (int)pointer.X + 1, (int)pointer.Y + 1);
+                Assert.True(dab.R > 200 && dab.G < 40 && dab.B < 40, "the red nozzle sprays in Tundra: " + dab);
+            }
+        }
+
+        [Fact]
+        public void MarkersRollerAndStencilsPaintTheirWay()
+        {
+            // Markers (B in the menu) at the start point, then a stencil (Y) to the right, then
+            // the roller (X) driven by the right stick.
+            string script = GameRun.ToGame + "20 RightTrigger\n2 RightTrigger B\n20 RightTrigger\n5\n20 LeftTrigger\n"
+                + "20 RightThumbstick=1,0\n20 RightTrigger\n2 RightTrigger Y\n20 RightTrigger\n5\n45 LeftTrigger\n"
+                + "20 RightTrigger\n2 RightTrigger X\n20 RightTrigger\n5\n40 RightThumbstick=0,-1 LeftTrigger\n";
+            using (GameRun run = new GameRun(script))
+            {
+                Assert.Contains("Marker Pens", run.Output);
+                Assert.Contains("Stencils", run.Output);
+                foreach (Paint paint in new[] { run.Game.paint, run.Game.paint2, run.Game.projectorPaint })
+                {
+                    Assert.Equal(PaintState.RollerPaint, paint.currentPaintState);
+                }
+                // The marker is a 15 px square at the start point; the stencil (placeholder art,
+                // one texel) stamps one dot where the pointer stopped, further right.
+                Color[] canvas = GameRun.Pixels(run.Game.paint.GetTexture());
+                Assert.Equal(Color.Black, canvas[300 * 1024 + 400]);
+                Assert.Equal(Color.Black, canvas[314 * 1024 + 414]);
+                Assert.Equal(Color.White, canvas[300 * 1024 + 415]);
+                int[] dots = Enumerable.Range(0, canvas.Length).Where(i => canvas[i] == Color.Black && i % 1024 > 420).ToArray();
+                Assert.Single(dots);
+                Assert.Equal(300, dots[0] / 1024);
+                Assert.InRange(dots[0] % 1024, 430, 700);
+                // The roller starts at (512, 400) and the right stick rolls it along its angle.
+                Vector2 roller = run.Game.paint.GetPointerPosition();
+                Assert.True(roller.X > 600, "the roller rolls: " + roller);
+                Assert.Equal(400, roller.Y, 1);
             }
         }
     }

@@ -1,9 +1,15 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace BelneRix.Tests
 {
     public class StartTests
     {
+        static int Count(string output, string text)
+        {
+            return Regex.Matches(output, Regex.Escape(text)).Count;
+        }
+
         [Fact]
         public void LogoFadesToIntroWithItsSoundsAndFlyBy()
         {
@@ -17,8 +23,45 @@ namespace BelneRix.Tests
                 Assert.Contains("frame 0 | sound: Logo", run.Output);
                 Assert.Contains("sound: crickets", run.Output);
                 Assert.Contains("sound: loop02", run.Output);
-                Assert.Contains("sound: Car_Pass", run.Output);
-                Assert.NotEqual(new Microsoft.Xna.Framework.Vector3(3, -2, 6), run.Game.camera.Position);
+                Assert.Equal(2, Count(run.Output, "sound: Car_Pass"));
+            }
+        }
+
+        [Fact]
+        public void AAtTheIntroSplatsIntoTheBlackBook()
+        {
+            using (GameRun run = new GameRun("460\n2 A\n100\n"))
+            {
+                Assert.Equal(Demo.GameState.INTRO, run.Game.currentState);
+                Assert.Contains("sound: Scratch", run.Output);
+                Assert.Contains("guide: ShowSignIn", run.Output);
+            }
+            using (GameRun run = new GameRun("460\n2 A\n420\n"))
+            {
+                Assert.Equal(Demo.GameState.TUTORIAL, run.Game.currentState);
+            }
+        }
+
+        [Fact]
+        public void TriggersTurnTheBlackBookBetweenItsEndsAndBLeaves()
+        {
+            using (GameRun run = new GameRun("460\n2 A\n420\n200 RightTrigger\n"))
+            {
+                Assert.Equal(6, Count(run.Output, "sound: Page_Turn"));
+            }
+            using (GameRun run = new GameRun("460\n2 A\n420\n200 RightTrigger\n200 LeftTrigger\n100 LeftTrigger\n2 B\n5\n"))
+            {
+                Assert.Equal(12, Count(run.Output, "sound: Page_Turn"));
+                Assert.Equal(Demo.GameState.GAME, run.Game.currentState);
+            }
+        }
+
+        [Fact]
+        public void AmbienceReplaysOnATimer()
+        {
+            using (GameRun run = new GameRun("1000\n"))
+            {
+                Assert.True(Count(run.Output, "sound: TimerBased") >= 2);
             }
         }
     }

@@ -20,7 +20,7 @@ namespace BelneRix.Tests
         public string Output;
 
         /// <summary>
-        /// Whether the game stopped before the end of its input.
+        /// Whether the game stopped with lines of its input still unread.
         /// </summary>
         public bool ExitedEarly;
 

@@ -90,5 +90,59 @@ namespace BelneRix.Tests
                 Assert.Equal(400, roller.Y, 1);
             }
         }
+    
+        static bool AllWhite(Texture2D texture)
+        {
+            return GameRun.Pixels(texture).All(c => c == Color.White);
+        }
+
+        [Fact]
+        public void ShouldersAndTheEdgeSwitchBetweenWallAndTrain()
+        {
+            using (GameRun run = new GameRun(GameRun.ToGame + "2 LeftShoulder\n10\n"))
+            {
+                Assert.True(run.Game.paint2.IsActive());
+                Assert.False(run.Game.paint.IsActive());
+                Assert.Equal(8, run.Game.camera.Position.Z, 0);
+            }
+            // Back to the wall, then the pointer held against its left edge for a second moves to
+            // the train, at the train's right edge.
+            using (GameRun run = new GameRun(GameRun.ToGame + "2 LeftShoulder\n10\n2 RightShoulder\n10\n190 RightThumbstick=-1,0\n5\n"))
+            {
+                Assert.True(run.Game.paint2.IsActive());
+                Assert.False(run.Game.paint.IsActive());
+                Assert.True(run.Game.paint2.GetPointerPosition().X > 900, "pointer at " + run.Game.paint2.GetPointerPosition());
+            }
+        }
+
+        [Fact]
+        public void CleaningAsksAndClearsWallAndTrain()
+        {
+            string script = GameRun.ToGame + "30 LeftTrigger\n2 LeftStick\n30\n2 A\n10\n"
+                + "2 LeftShoulder\n10\n30 LeftTrigger\n2 LeftStick\n30\n2 A\n10\n";
+            using (GameRun run = new GameRun(script))
+            {
+                Assert.Contains("Clean Wall | Are you sure you want to clean the wall?", run.Output);
+                Assert.Contains("Clean Train | Are you sure you want to clean the train?", run.Output);
+                Assert.True(AllWhite(run.Game.paint.GetTexture()));
+                Assert.True(AllWhite(run.Game.paint2.GetTexture()));
+                Assert.False(run.Game.messageBox.IsActive());
+            }
+        }
+
+        [Fact]
+        public void MessageBoxIgnoresAnswersForItsFirst300Ms()
+        {
+            using (GameRun run = new GameRun(GameRun.ToGame + "30 LeftTrigger\n2 LeftStick\n3\n2 A\n5\n"))
+            {
+                Assert.True(run.Game.messageBox.IsActive());
+                Assert.False(AllWhite(run.Game.paint.GetTexture()));
+            }
+            using (GameRun run = new GameRun(GameRun.ToGame + "30 LeftTrigger\n2 LeftStick\n30\n2 B\n5\n"))
+            {
+                Assert.False(run.Game.messageBox.IsActive());
+                Assert.False(AllWhite(run.Game.paint.GetTexture()));
+            }
+        }
     }
 }

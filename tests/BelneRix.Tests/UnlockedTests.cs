@@ -105,5 +105,38 @@ namespace BelneRix.Tests
                 Directory.Delete(folder, true);
             }
         }
+    
+        [Fact]
+        public void ProjectorModeSpraysWithTheNozzleClearsAndLeavesAfterTheBox()
+        {
+            // The second nozzle (red placeholder art) from the paint menu, then Options (five
+            // downs) and Projector Mode (three downs). The projector screen starts black and
+            // clears to the projector picture, grey here.
+            string script = GameRun.ToGame + "20 RightTrigger\n12 RightTrigger RightThumbstick=0,1\n5 RightTrigger RightThumbstick=0,1 LeftThumbstick=1,0\n20 RightTrigger\n5\n"
+                + "2 Start\n30\n" + string.Concat(Enumerable.Repeat("2 DPadDown\n30\n", 5)) + "2 A\n30\n" + string.Concat(Enumerable.Repeat("2 DPadDown\n30\n", 3)) + "2 A\n30\n"
+                + "30 LeftTrigger\n40 RightThumbstick=1,0\n2 LeftStick\n10\n30 LeftTrigger\n2 RightStick\n10\n2 Start\n30\n2 A\n10\n";
+            Color grey = new Color(50, 50, 50);
+            Action<Demo> art = game =>
+            {
+                game.Content.Load<Texture2D>("brush3").SetData(new[] { Color.Red });
+                game.Content.Load<Texture2D>("UI/projectorScreen").SetData(new[] { Color.Black });
+                game.Content.Load<Texture2D>("projector").SetData(new[] { grey });
+            };
+            using (GameRun run = new GameRun(script, trial: false, before: art))
+            {
+                Assert.Contains("Setting state to PROJECTOR", run.Output);
+                Assert.Contains("Exit projector mode | Are you sure you want to exit projector mode?", run.Output);
+                Assert.Equal(Demo.GameState.GAME, run.Game.currentState);
+                Paint projector = run.Game.projectorPaint;
+                Assert.True(projector.bBrightDotEnabled);
+                Assert.Equal(Color.White, projector.GetColour());
+                Texture2D canvas = projector.GetTexture();
+                Assert.Equal(grey, GameRun.Pixel(canvas, 401, 301));
+                Vector2 pointer = projector.GetPointerPosition();
+                Assert.True(pointer.X > 450);
+                Color dab = GameRun.Pixel(canvas, (int)pointer.X + 1, (int)pointer.Y + 1);
+                Assert.True(dab.R > 200 && dab.G < 60, "a red dab: " + dab);
+            }
+        }
     }
 }

@@ -516,9 +516,10 @@ namespace BelneRix
 		public void LoadTexture(StorageDevice device)
 		{
 			// Resetting initTimer lets Draw run for another 4 s after a load, even while inactive,
-			// so the loaded image reaches the render target.
-			this.initTimer = 0f;
+			// so the loaded image reaches the render target. It is reset only once the image is in
+			// place, so a Draw on the game thread cannot replace it with the old canvas.
 			this.renderTargetTex = this.loadSave.DoLoadGame(this.painting);
+			this.initTimer = 0f;
 		}
 		public void SaveTexture(StorageDevice device)
 		{

@@ -109,6 +109,7 @@ namespace Microsoft.Xna.Framework
             StandIn.Frame = 0;
             InputScript.Reset();
             MediaPlayer.Reset();
+            Guide.Reset();
             graphicsDeviceManager.CreateDevice();
             Initialize();
             TimeSpan total = TimeSpan.Zero;

@@ -95,6 +95,17 @@ namespace Microsoft.Xna.Framework.GamerServices
             return device;
         }
 
+        /// <summary>
+        /// Drops the questions a game that has stopped left unanswered.
+        /// </summary>
+        internal static void Reset()
+        {
+            lock (pending)
+            {
+                pending.Clear();
+            }
+        }
+
         internal static void AnswerPending()
         {
             List<SelectorResult> answers;

@@ -35,8 +35,8 @@ namespace BelneRix.Tests
             {
                 Vector3 target = run.Game.paint.CameraToPointer(-2.24f, 9.1f, -4.6f, 2f);
                 Assert.True(target.X > 4, "the pointer moved right");
-                Assert.Equal(target.X, run.Game.camera.Position.X, 1);
-                Assert.Equal(target.Y, run.Game.camera.Position.Y, 1);
+                Assert.InRange(run.Game.camera.Position.X - target.X, -0.1f, 0.1f);
+                Assert.InRange(run.Game.camera.Position.Y - target.Y, -0.1f, 0.1f);
                 Assert.True(Vector3.Dot(Vector3.Normalize(target - run.Game.camera.Position), run.Game.camera.ViewDirection) > 0.999f);
             }
         }

@@ -6,8 +6,6 @@ namespace BloomPostprocess
     /// </summary>
     public class BloomSettings
     {
-        public string Name;
-
         /// <summary>
         /// Only what is brighter than this (0 to 1) blooms.
         /// </summary>
@@ -23,9 +21,8 @@ namespace BloomPostprocess
         public float BloomSaturation;
         public float BaseSaturation;
 
-        public BloomSettings(string name, float bloomThreshold, float blurAmount, float bloomIntensity, float baseIntensity, float bloomSaturation, float baseSaturation)
+        public BloomSettings(float bloomThreshold, float blurAmount, float bloomIntensity, float baseIntensity, float bloomSaturation, float baseSaturation)
         {
-            Name = name;
             BloomThreshold = bloomThreshold;
             BlurAmount = blurAmount;
             BloomIntensity = bloomIntensity;
@@ -35,20 +32,21 @@ namespace BloomPostprocess
         }
 
         /// <summary>
-        /// 0 is the start-up look, 1 the black book and pause menu, 3 camera mode, 6 painting and
-        /// 8 a photo being viewed.
+        /// 0 is the start-up look, 1 the black book and pause menu (soft and muted), 3 camera mode
+        /// (a bright viewfinder), 6 painting (subtle) and 8 a photo being viewed (a saturated
+        /// print). The others are spare looks: desaturated, blurry, subtle and saturated.
         /// </summary>
         public static BloomSettings[] PresetSettings =
         {
-            new BloomSettings("Default", 0.25f, 4, 1.25f, 1, 1, 1),
-            new BloomSettings("Book", 0.2f, 3, 0.8f, 1, 0.6f, 0.9f),
-            new BloomSettings("Desaturated", 0.5f, 8, 2, 1, 0, 1),
-            new BloomSettings("Viewfinder", 0.3f, 2, 1.5f, 1, 1, 1),
-            new BloomSettings("Blurry", 0, 2, 1, 0.1f, 1, 1),
-            new BloomSettings("Subtle", 0.5f, 2, 1, 1, 1, 1),
-            new BloomSettings("Painting", 0.6f, 3, 1.1f, 1, 1, 1),
-            new BloomSettings("Saturated", 0.3f, 2, 1.2f, 1, 2, 0),
-            new BloomSettings("Print", 0.1f, 5, 1, 1, 1.5f, 1.2f),
+            new BloomSettings(0.25f, 4, 1.25f, 1, 1, 1),
+            new BloomSettings(0.2f, 3, 0.8f, 1, 0.6f, 0.9f),
+            new BloomSettings(0.5f, 8, 2, 1, 0, 1),
+            new BloomSettings(0.3f, 2, 1.5f, 1, 1, 1),
+            new BloomSettings(0, 2, 1, 0.1f, 1, 1),
+            new BloomSettings(0.5f, 2, 1, 1, 1, 1),
+            new BloomSettings(0.6f, 3, 1.1f, 1, 1, 1),
+            new BloomSettings(0.3f, 2, 1.2f, 1, 2, 0),
+            new BloomSettings(0.1f, 5, 1, 1, 1.5f, 1.2f),
         };
     }
 }

@@ -27,9 +27,9 @@ namespace Microsoft.Xna.Framework.Audio
 
     public class AudioCategory
     {
-        public float Volume { get; private set; }
+        float volume = 1;
 
-        public void SetVolume(float volume) { Volume = volume; }
+        public void SetVolume(float volume) { this.volume = volume; }
     }
 
     public class WaveBank
@@ -62,20 +62,13 @@ namespace Microsoft.Xna.Framework.Audio
         internal Cue(string name) { Name = name; }
 
         public string Name { get; private set; }
-        public bool IsPlaying { get; private set; }
-        public bool IsStopped { get; private set; }
 
         public void Play()
         {
-            IsPlaying = true;
             StandIn.Print("sound", Name);
         }
 
-        public void Stop(AudioStopOptions options)
-        {
-            IsPlaying = false;
-            IsStopped = true;
-        }
+        public void Stop(AudioStopOptions options) { }
 
         public void Apply3D(AudioListener listener, AudioEmitter emitter) { }
     }

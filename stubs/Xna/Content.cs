@@ -48,12 +48,7 @@ namespace Microsoft.Xna.Framework.Content
             if (type == typeof(Model)) return new Model();
             if (type == typeof(Effect)) return new Effect();
             if (type == typeof(Video)) return new Video();
-            throw new ContentLoadException("No placeholder for " + type.Name);
+            throw new NotSupportedException("No placeholder for " + type.Name);
         }
-    }
-
-    public class ContentLoadException : Exception
-    {
-        public ContentLoadException(string message) : base(message) { }
     }
 }

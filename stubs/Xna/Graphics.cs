@@ -52,24 +52,17 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public struct Viewport
     {
-        public int X { get; set; }
-        public int Y { get; set; }
         public int Width { get; set; }
         public int Height { get; set; }
-        public float MinDepth { get; set; }
-        public float MaxDepth { get; set; }
 
         /// <summary>
-        /// World position to screen pixels (and depth from MinDepth to MaxDepth).
+        /// World position to screen pixels, with depth from 0 to 1.
         /// </summary>
         public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)
         {
             Vector4 clip = Vector4.Transform(new Vector4(source.X, source.Y, source.Z, 1), world * view * projection);
             float x = clip.X / clip.W, y = clip.Y / clip.W, z = clip.Z / clip.W;
-            return new Vector3(
-                (x + 1) * 0.5f * Width + X,
-                (1 - y) * 0.5f * Height + Y,
-                z * (MaxDepth - MinDepth) + MinDepth);
+            return new Vector3((x + 1) * 0.5f * Width, (1 - y) * 0.5f * Height, z);
         }
 
         /// <summary>
@@ -78,10 +71,9 @@ namespace Microsoft.Xna.Framework.Graphics
         public Vector3 Unproject(Vector3 source, Matrix projection, Matrix view, Matrix world)
         {
             Matrix inverse = Matrix.Invert(world * view * projection);
-            float x = (source.X - X) / Width * 2 - 1;
-            float y = 1 - (source.Y - Y) / Height * 2;
-            float z = (source.Z - MinDepth) / (MaxDepth - MinDepth);
-            Vector4 world4 = Vector4.Transform(new Vector4(x, y, z, 1), inverse);
+            float x = source.X / Width * 2 - 1;
+            float y = 1 - source.Y / Height * 2;
+            Vector4 world4 = Vector4.Transform(new Vector4(x, y, source.Z, 1), inverse);
             return new Vector3(world4.X / world4.W, world4.Y / world4.W, world4.Z / world4.W);
         }
     }
@@ -126,7 +118,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public Viewport Viewport
         {
-            get { return new Viewport { Width = Target.Width, Height = Target.Height, MaxDepth = 1 }; }
+            get { return new Viewport { Width = Target.Width, Height = Target.Height }; }
         }
 
         public void Clear(Color color)

@@ -223,10 +223,9 @@ namespace Microsoft.Xna.Framework.Media
         Texture2D blank;
 
         public bool IsLooped { get; set; }
-        public MediaState State { get; private set; }
 
-        public void Play(Video video) { State = MediaState.Playing; }
-        public void Stop() { State = MediaState.Stopped; }
+        public void Play(Video video) { }
+        public void Stop() { }
 
         /// <summary>
         /// Nothing plays, so the frame is a blank 1x1 texture.

@@ -68,8 +68,6 @@ namespace Microsoft.Xna.Framework.Graphics
             device = graphicsDevice;
         }
 
-        public GraphicsDevice GraphicsDevice { get { return device; } }
-
         public void Begin()
         {
             Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);

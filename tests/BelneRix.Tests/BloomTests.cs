@@ -51,7 +51,7 @@ namespace BelneRix.Tests
             for (int i = 1; i < weights.Length; i += 2)
             {
                 Assert.Equal(weights[i], weights[i + 1]);
-                Assert.Equal(-offsets[i], offsets[i + 1]);
+                Assert.Equal(offsets[i] * -1, offsets[i + 1]);
                 Assert.Equal(0, offsets[i].Y);
                 Assert.True(weights[i] < (i == 1 ? weights[0] : weights[i - 2]));
             }

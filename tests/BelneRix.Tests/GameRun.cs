@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text;
 using BelneRix;
 using Microsoft.Xna.Framework.GamerServices;
@@ -62,6 +64,16 @@ namespace BelneRix.Tests
         public static Color Pixel(Texture2D texture, int x, int y)
         {
             return Pixels(texture)[y * texture.Width + x];
+        }
+
+        public static bool AllWhite(Texture2D texture)
+        {
+            return Pixels(texture).All(c => c == Color.White);
+        }
+
+        public static int Count(string output, string text)
+        {
+            return Regex.Matches(output, Regex.Escape(text)).Count;
         }
 
         /// <summary>

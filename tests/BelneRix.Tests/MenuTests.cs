@@ -50,7 +50,7 @@ namespace BelneRix.Tests
                 Assert.Equal(Buttons.LeftStick, run.Game.ButtonBrushMovementStick);
                 Assert.Contains("Clean Wall | Are you sure you want to clean the wall?", run.Output);
                 Assert.Equal(Demo.GameState.GAME, run.Game.currentState);
-                Assert.True(GameRun.Pixels(run.Game.paint.GetTexture()).All(c => c == Color.White));
+                Assert.True(GameRun.AllWhite(run.Game.paint.GetTexture()));
             }
         }
 

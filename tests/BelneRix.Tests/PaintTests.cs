@@ -91,11 +91,6 @@ namespace BelneRix.Tests
             }
         }
     
-        static bool AllWhite(Texture2D texture)
-        {
-            return GameRun.Pixels(texture).All(c => c == Color.White);
-        }
-
         [Fact]
         public void ShouldersAndTheEdgeSwitchBetweenWallAndTrain()
         {
@@ -124,8 +119,8 @@ namespace BelneRix.Tests
             {
                 Assert.Contains("Clean Wall | Are you sure you want to clean the wall?", run.Output);
                 Assert.Contains("Clean Train | Are you sure you want to clean the train?", run.Output);
-                Assert.True(AllWhite(run.Game.paint.GetTexture()));
-                Assert.True(AllWhite(run.Game.paint2.GetTexture()));
+                Assert.True(GameRun.AllWhite(run.Game.paint.GetTexture()));
+                Assert.True(GameRun.AllWhite(run.Game.paint2.GetTexture()));
                 Assert.False(run.Game.messageBox.IsActive());
             }
         }
@@ -136,12 +131,12 @@ namespace BelneRix.Tests
             using (GameRun run = new GameRun(GameRun.ToGame + "30 LeftTrigger\n2 LeftStick\n3\n2 A\n5\n"))
             {
                 Assert.True(run.Game.messageBox.IsActive());
-                Assert.False(AllWhite(run.Game.paint.GetTexture()));
+                Assert.False(GameRun.AllWhite(run.Game.paint.GetTexture()));
             }
             using (GameRun run = new GameRun(GameRun.ToGame + "30 LeftTrigger\n2 LeftStick\n30\n2 B\n5\n"))
             {
                 Assert.False(run.Game.messageBox.IsActive());
-                Assert.False(AllWhite(run.Game.paint.GetTexture()));
+                Assert.False(GameRun.AllWhite(run.Game.paint.GetTexture()));
             }
         }
     }

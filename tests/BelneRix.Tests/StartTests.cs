@@ -5,11 +5,6 @@ namespace BelneRix.Tests
 {
     public class StartTests
     {
-        static int Count(string output, string text)
-        {
-            return Regex.Matches(output, Regex.Escape(text)).Count;
-        }
-
         [Fact]
         public void LogoFadesToIntroWithItsSoundsAndFlyBy()
         {
@@ -23,7 +18,7 @@ namespace BelneRix.Tests
                 Assert.Contains("frame 0 | sound: Logo", run.Output);
                 Assert.Contains("sound: crickets", run.Output);
                 Assert.Contains("sound: loop02", run.Output);
-                Assert.Equal(2, Count(run.Output, "sound: Car_Pass"));
+                Assert.Equal(2, GameRun.Count(run.Output, "sound: Car_Pass"));
             }
         }
 
@@ -47,11 +42,11 @@ namespace BelneRix.Tests
         {
             using (GameRun run = new GameRun("460\n2 A\n420\n200 RightTrigger\n"))
             {
-                Assert.Equal(6, Count(run.Output, "sound: Page_Turn"));
+                Assert.Equal(6, GameRun.Count(run.Output, "sound: Page_Turn"));
             }
             using (GameRun run = new GameRun("460\n2 A\n420\n200 RightTrigger\n200 LeftTrigger\n100 LeftTrigger\n2 B\n5\n"))
             {
-                Assert.Equal(12, Count(run.Output, "sound: Page_Turn"));
+                Assert.Equal(12, GameRun.Count(run.Output, "sound: Page_Turn"));
                 Assert.Equal(Demo.GameState.GAME, run.Game.currentState);
             }
         }
@@ -61,7 +56,7 @@ namespace BelneRix.Tests
         {
             using (GameRun run = new GameRun("1000\n"))
             {
-                Assert.True(Count(run.Output, "sound: TimerBased") >= 2);
+                Assert.True(GameRun.Count(run.Output, "sound: TimerBased") >= 2);
             }
         }
     }

@@ -7,11 +7,6 @@ namespace BelneRix.Tests
 {
     public class TrialTests
     {
-        static bool AllWhite(Texture2D texture)
-        {
-            return GameRun.Pixels(texture).All(c => c == Color.White);
-        }
-
         [Fact]
         public void AMinuteOfPaintingIsBustedAndTheDemoRestartsClean()
         {
@@ -29,8 +24,8 @@ namespace BelneRix.Tests
             {
                 Assert.Contains("Restart Demo | Want to restart your work will be washed away?", run.Output);
                 Assert.Equal(Demo.GameState.INTRO, run.Game.currentState);
-                Assert.True(AllWhite(run.Game.paint.GetTexture()));
-                Assert.True(AllWhite(run.Game.paint2.GetTexture()));
+                Assert.True(GameRun.AllWhite(run.Game.paint.GetTexture()));
+                Assert.True(GameRun.AllWhite(run.Game.paint2.GetTexture()));
                 Assert.True(Guide.IsTrialMode);
             }
         }

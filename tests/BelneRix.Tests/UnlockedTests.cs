@@ -13,11 +13,6 @@ namespace BelneRix.Tests
     /// </summary>
     public class UnlockedTests
     {
-        static int Count(string output, string text)
-        {
-            return Regex.Matches(output, Regex.Escape(text)).Count;
-        }
-
         const string ToCamera = GameRun.ToGame + "2 Start\n30\n2 DPadDown\n30\n2 A\n30\n";
 
         [Fact]
@@ -28,8 +23,8 @@ namespace BelneRix.Tests
             using (GameRun run = new GameRun(script, trial: false))
             {
                 Assert.Contains("sound: Camera_PowerOn", run.Output);
-                Assert.Equal(17, Count(run.Output, "sound: Camera_Full"));
-                Assert.Equal(16, Count(run.Output, "sound: Camera_TakePhoto"));
+                Assert.Equal(17, GameRun.Count(run.Output, "sound: Camera_Full"));
+                Assert.Equal(16, GameRun.Count(run.Output, "sound: Camera_TakePhoto"));
                 Assert.Contains("1 / 16", run.Output);
                 Assert.Contains("sound: Photo_Slide", run.Output);
                 Assert.Contains("2 / 16", run.Output);

@@ -91,7 +91,8 @@ namespace BelneRix.Tests
                 {
                     Assert.Contains("Clean Wall", run.Output);
                     Assert.Contains("Setting state to SAVING", run.Output);
-                    WaitFor(() => Dab(run.Game));
+                    // The load thread shows SAVING until both canvases are in, then GAME.
+                    WaitFor(() => Dab(run.Game) && run.Game.currentState == Demo.GameState.GAME);
                 }
             }
             finally

@@ -65,11 +65,23 @@ namespace Microsoft.Xna.Framework.Audio
 
         public void Play()
         {
+            stopped = false;
             StandIn.Print("sound", Name);
         }
 
-        public void Stop(AudioStopOptions options) { }
+        bool stopped;
+        AudioListener listener;
+        AudioEmitter emitter;
 
-        public void Apply3D(AudioListener listener, AudioEmitter emitter) { }
+        public void Stop(AudioStopOptions options)
+        {
+            stopped = true;
+        }
+
+        public void Apply3D(AudioListener listener, AudioEmitter emitter)
+        {
+            this.listener = listener;
+            this.emitter = emitter;
+        }
     }
 }

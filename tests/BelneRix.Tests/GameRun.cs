@@ -71,6 +71,14 @@ namespace BelneRix.Tests
             return Pixels(texture).All(c => c == Color.White);
         }
 
+        /// <summary>
+        /// DPad down on a menu, times over, half a second apart.
+        /// </summary>
+        public static string Down(int times)
+        {
+            return string.Concat(Enumerable.Repeat("2 DPadDown\n30\n", times));
+        }
+
         public static int Count(string output, string text)
         {
             return Regex.Matches(output, Regex.Escape(text)).Count;

@@ -8,11 +8,6 @@ namespace BelneRix.Tests
 {
     public class MenuTests
     {
-        static string Down(int times)
-        {
-            return string.Concat(Enumerable.Repeat("2 DPadDown\n30\n", times));
-        }
-
         static string[] States(string output)
         {
             return Regex.Matches(output, "Setting state to (\\w+)").Select(m => m.Groups[1].Value).ToArray();
@@ -23,7 +18,7 @@ namespace BelneRix.Tests
         {
             // B and Start go back to GAME; two downs skip the locked Camera and Storage to reach
             // Black Book.
-            string script = GameRun.ToGame + "2 Start\n30\n2 B\n30\n2 Start\n30\n2 Start\n30\n2 Start\n30\n" + Down(2) + "2 A\n10\n";
+            string script = GameRun.ToGame + "2 Start\n30\n2 B\n30\n2 Start\n30\n2 Start\n30\n2 Start\n30\n" + GameRun.Down(2) + "2 A\n10\n";
             using (GameRun run = new GameRun(script))
             {
                 Assert.Contains("Resume | Resume | Camera (DEMO LOCKED) | Camera (DEMO LOCKED) | Ghetto Blaster | Ghetto Blaster | Storage (DEMO LOCKED) | Storage (DEMO LOCKED) | Black Book | Black Book | Options | Options | Buy Full Game | Buy Full Game | Return To Game Library | Return To Game Library", run.Output);
@@ -36,8 +31,8 @@ namespace BelneRix.Tests
         {
             // Options is three downs away; each click sends the cursor back to Drips. Projector
             // Mode is locked, so three downs from Drips reach Clean Wall.
-            string script = GameRun.ToGame + "30 LeftTrigger\n2 Start\n30\n" + Down(3) + "2 A\n30\n"
-                + "2 A\n30\n" + Down(1) + "2 A\n30\n" + Down(2) + "2 A\n30\n" + Down(3) + "2 A\n30\n2 A\n30\n";
+            string script = GameRun.ToGame + "30 LeftTrigger\n2 Start\n30\n" + GameRun.Down(3) + "2 A\n30\n"
+                + "2 A\n30\n" + GameRun.Down(1) + "2 A\n30\n" + GameRun.Down(2) + "2 A\n30\n" + GameRun.Down(3) + "2 A\n30\n2 A\n30\n";
             using (GameRun run = new GameRun(script))
             {
                 Assert.Contains("Drips | Drips | OFF", run.Output);
@@ -57,12 +52,12 @@ namespace BelneRix.Tests
         [Fact]
         public void ReturnToGameLibraryAsksThenSplatsAndExits()
         {
-            using (GameRun run = new GameRun(GameRun.ToGame + "2 Start\n30\n" + Down(5) + "2 A\n30\n2 A\n500\n\n"))
+            using (GameRun run = new GameRun(GameRun.ToGame + "2 Start\n30\n" + GameRun.Down(5) + "2 A\n30\n2 A\n500\n\n"))
             {
                 Assert.Contains("Exit Game | Are you sure you want to exit?", run.Output);
                 Assert.True(run.ExitedEarly);
             }
-            using (GameRun run = new GameRun(GameRun.ToGame + "2 Start\n30\n" + Down(5) + "2 A\n30\n2 B\n500\n\n"))
+            using (GameRun run = new GameRun(GameRun.ToGame + "2 Start\n30\n" + GameRun.Down(5) + "2 A\n30\n2 B\n500\n\n"))
             {
                 Assert.False(run.ExitedEarly);
                 Assert.Equal(Demo.GameState.PAUSED, run.Game.currentState);

@@ -34,7 +34,7 @@ namespace BelneRix.Tests
         public void BuyFullGameAsksForSignInAndTheTrialStays()
         {
             // Four downs reach Buy Full Game past the locked items.
-            string script = GameRun.ToGame + "2 Start\n30\n" + string.Concat(Enumerable.Repeat("2 DPadDown\n30\n", 4)) + "2 A\n30\n";
+            string script = GameRun.ToGame + "2 Start\n30\n" + GameRun.Down(4) + "2 A\n30\n";
             using (GameRun run = new GameRun(script))
             {
                 Assert.Contains("guide: ShowSignIn", run.Output.Substring(run.Output.IndexOf("Setting state to PAUSED")));

@@ -109,7 +109,7 @@ namespace BelneRix.Tests
             // downs) and Projector Mode (three downs). The projector screen starts black and
             // clears to the projector picture, grey here.
             string script = GameRun.ToGame + "20 RightTrigger\n12 RightTrigger RightThumbstick=0,1\n5 RightTrigger RightThumbstick=0,1 LeftThumbstick=1,0\n20 RightTrigger\n5\n"
-                + "2 Start\n30\n" + string.Concat(Enumerable.Repeat("2 DPadDown\n30\n", 5)) + "2 A\n30\n" + string.Concat(Enumerable.Repeat("2 DPadDown\n30\n", 3)) + "2 A\n30\n"
+                + "2 Start\n30\n" + GameRun.Down(5) + "2 A\n30\n" + GameRun.Down(3) + "2 A\n30\n"
                 + "30 LeftTrigger\n40 RightThumbstick=1,0\n2 LeftStick\n10\n30 LeftTrigger\n2 RightStick\n10\n2 Start\n30\n2 A\n10\n";
             Color grey = new Color(50, 50, 50);
             Action<Demo> art = game =>

@@ -738,7 +738,7 @@ namespace BelneRix
 
 		public void UpdateNozzles(GameTime gameTime)
 		{
-            // Nozzle choice wraps like the item list and is pushed straight to both paint targets.
+            // Nozzle choice wraps like the item list and is pushed straight to all three paint targets.
             if (game.controller.GetGamePadLeftThumbStick(0).X < -0.7f)
             {
                 currentSelectedNozzle--;

@@ -1,7 +1,7 @@
 // Stand-in for the XNA Framework 3.1: the content manager. Every asset is missing art, so Load gives a
-// blank placeholder, the same object for the same name: a 1x1 opaque white texture, a font with
-// fixed metrics, a model with no meshes, an effect that keeps its parameters, or a video with
-// nothing to play.
+// blank placeholder, the same object for the same name: a 64x64 opaque white texture (real art has a
+// size, and the game places sprites by origins in texels), a font with fixed metrics, a model with
+// no meshes, an effect that keeps its parameters, or a video with nothing to play.
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
@@ -40,8 +40,10 @@ namespace Microsoft.Xna.Framework.Content
         {
             if (type == typeof(Texture2D))
             {
-                Texture2D texture = new Texture2D(game.GraphicsDevice, 1, 1);
-                texture.SetData(new Color[] { Color.White });
+                Texture2D texture = new Texture2D(game.GraphicsDevice, 64, 64);
+                Color[] white = new Color[64 * 64];
+                Array.Fill(white, Color.White);
+                texture.SetData(white);
                 return texture;
             }
             if (type == typeof(SpriteFont)) return new SpriteFont();

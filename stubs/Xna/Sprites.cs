@@ -203,9 +203,10 @@ namespace Microsoft.Xna.Framework.Graphics
             uint tint = sprite.Tint;
             bool white = tint == 0xFFFFFFFF;
             int count = cx1 - cx0;
-            if (texture.pixels.Length == 1)
+            uint only;
+            if (OneColour(texture, sprite.Source, out only))
             {
-                uint color = white ? texture.pixels[0] : Modulate(texture.pixels[0], tint);
+                uint color = white ? only : Modulate(only, tint);
                 for (int y = cy0; y < cy1; y++)
                 {
                     FillRow(to, y * target.Width + cx0, count, color);
@@ -347,6 +348,28 @@ namespace Microsoft.Xna.Framework.Graphics
                 rest &= all[lane];
             }
             return rest >> 24 == 255;
+        }
+
+        /// <summary>
+        /// Whether the source rectangle lies inside the texture and holds one colour, as a blank
+        /// placeholder does.
+        /// </summary>
+        static bool OneColour(Texture2D texture, Rectangle source, out uint color)
+        {
+            color = 0;
+            if (source.X < 0 || source.Y < 0 || source.X + source.Width > texture.Width || source.Y + source.Height > texture.Height)
+            {
+                return false;
+            }
+            color = texture.pixels[source.Y * texture.Width + source.X];
+            for (int y = source.Y; y < source.Y + source.Height; y++)
+            {
+                if (texture.pixels.AsSpan(y * texture.Width + source.X, source.Width).IndexOfAnyExcept(color) >= 0)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         static int Wrap(int value, int size)

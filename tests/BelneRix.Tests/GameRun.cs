@@ -72,6 +72,16 @@ namespace BelneRix.Tests
         }
 
         /// <summary>
+        /// Colours the whole of a placeholder texture.
+        /// </summary>
+        public static void Fill(Texture2D texture, Color colour)
+        {
+            Color[] pixels = new Color[texture.Width * texture.Height];
+            Array.Fill(pixels, colour);
+            texture.SetData(pixels);
+        }
+
+        /// <summary>
         /// DPad down on a menu, times over, half a second apart.
         /// </summary>
         public static string Down(int times)

@@ -42,7 +42,7 @@ namespace BelneRix.Tests
             // stick up for the nozzles and left stick right to the second, then spray with it.
             string script = GameRun.ToGame + "20 RightTrigger\n2 RightTrigger DPadRight\n40 RightTrigger\n2 RightTrigger DPadUp\n20 RightTrigger\n"
                 + "12 RightTrigger RightThumbstick=0,1\n5 RightTrigger RightThumbstick=0,1 LeftThumbstick=1,0\n20 RightTrigger\n5\n60 LeftTrigger\n";
-            using (GameRun run = new GameRun(script, before: game => game.Content.Load<Texture2D>("brush3").SetData(new[] { Color.Red })))
+            using (GameRun run = new GameRun(script, before: game => GameRun.Fill(game.Content.Load<Texture2D>("brush3"), Color.Red)))
             {
                 Assert.Contains("All | Snow White | Spray Paint", run.Output);
                 Assert.Contains("Blues | Tundra | Spray Paint", run.Output);
@@ -74,20 +74,29 @@ namespace BelneRix.Tests
                 {
                     Assert.Equal(PaintState.RollerPaint, paint.currentPaintState);
                 }
-                // The marker is a 15 px square at the start point; the stencil (placeholder art,
-                // one texel) stamps one dot where the pointer stopped, further right.
+                // The marker is a 15 px square centred on the start point (400, 300); the stencil
+                // (placeholder art, 64 texels) is a 64 px square where the pointer stopped, further right.
                 Color[] canvas = GameRun.Pixels(run.Game.paint.GetTexture());
-                Assert.Equal(Color.Black, canvas[300 * 1024 + 400]);
-                Assert.Equal(Color.Black, canvas[314 * 1024 + 414]);
-                Assert.Equal(Color.White, canvas[300 * 1024 + 415]);
-                int[] dots = Enumerable.Range(0, canvas.Length).Where(i => canvas[i] == Color.Black && i % 1024 > 420).ToArray();
-                Assert.Single(dots);
-                Assert.Equal(300, dots[0] / 1024);
-                Assert.InRange(dots[0] % 1024, 430, 700);
-                // The roller starts at (512, 400) and the right stick rolls it along its angle.
+                int[] marker = Enumerable.Range(0, canvas.Length).Where(i => canvas[i] == Color.Black && i % 1024 < 440).ToArray();
+                Assert.Equal(15 * 15, marker.Length);
+                Assert.Equal(393, marker.Min(i => i % 1024));
+                Assert.Equal(293, marker.Min(i => i / 1024));
+                int[] stencil = Enumerable.Range(0, canvas.Length).Where(i => canvas[i] == Color.Black && i % 1024 >= 440 && i / 1024 < 340).ToArray();
+                Assert.Equal(64 * 64, stencil.Length);
+                Assert.Equal(268, stencil.Min(i => i / 1024));
+                Assert.InRange(stencil.Min(i => i % 1024), 440, 700);
+                // The roller starts at (512, 400) and the right stick rolls it along its angle,
+                // leaving a band of paint behind it, as tall as the roller art.
                 Vector2 roller = run.Game.paint.GetPointerPosition();
                 Assert.True(roller.X > 600, "the roller rolls: " + roller);
                 Assert.Equal(400, roller.Y, 1);
+                for (int x = 520; x < roller.X; x += 10)
+                {
+                    Assert.True(canvas[400 * 1024 + x].R < 128, "roller paint at " + x);
+                    Assert.True(canvas[370 * 1024 + x].R < 128, "roller paint at " + x);
+                    Assert.True(canvas[429 * 1024 + x].R < 128, "roller paint at " + x);
+                }
+                Assert.Equal(Color.White, canvas[440 * 1024 + 600]);
             }
         }
     

@@ -15,7 +15,7 @@ namespace BelneRix.Tests
         {
             for (int i = 0; i < Assets.Length; i++)
             {
-                game.Content.Load<Texture2D>(Assets[i]).SetData(new[] { Colours(i) });
+                GameRun.Fill(game.Content.Load<Texture2D>(Assets[i]), Colours(i));
             }
         }
 

@@ -114,9 +114,9 @@ namespace BelneRix.Tests
             Color grey = new Color(50, 50, 50);
             Action<Demo> art = game =>
             {
-                game.Content.Load<Texture2D>("brush3").SetData(new[] { Color.Red });
-                game.Content.Load<Texture2D>("UI/projectorScreen").SetData(new[] { Color.Black });
-                game.Content.Load<Texture2D>("projector").SetData(new[] { grey });
+                GameRun.Fill(game.Content.Load<Texture2D>("brush3"), Color.Red);
+                GameRun.Fill(game.Content.Load<Texture2D>("UI/projectorScreen"), Color.Black);
+                GameRun.Fill(game.Content.Load<Texture2D>("projector"), grey);
             };
             using (GameRun run = new GameRun(script, trial: false, before: art))
             {

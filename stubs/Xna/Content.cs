@@ -41,9 +41,7 @@ namespace Microsoft.Xna.Framework.Content
             if (type == typeof(Texture2D))
             {
                 Texture2D texture = new Texture2D(game.GraphicsDevice, 64, 64);
-                Color[] white = new Color[64 * 64];
-                Array.Fill(white, Color.White);
-                texture.SetData(white);
+                Array.Fill(texture.pixels, Color.White.PackedValue);
                 return texture;
             }
             if (type == typeof(SpriteFont)) return new SpriteFont();

@@ -51,7 +51,7 @@ namespace BelneRix
 
         }
 
-        public void PlayFX(Cue cue, String sound)
+        public void PlayFX(ref Cue cue, String sound)
         {
             cue = FXSoundBank.GetCue(sound);
             cue.Play();

@@ -41,11 +41,10 @@ namespace BelneRix
         public void SetCameraGroup (string group)
         {
             groupShots.Clear();
-            currentCameraIndex = 0;
+            currentCameraIndex = -1;
             shotTimer = 0;
-            // Setting amount to 1 makes the next Update advance at once; since the index is 0
-            // here, that first advance moves to index 1, so the group starts on its second shot
-            // (or its only shot when the group holds one).
+            // Setting amount to 1 makes the next Update advance at once; since the index is -1
+            // here, that first advance moves to index 0, so the group starts on its first shot.
             amount = 1;
             // Shots keep the order they were added in, including group entries added out of
             // sequence. An unknown group leaves groupShots empty, and the next advance in Update

@@ -50,9 +50,8 @@ namespace BelneRix
         {
             // Copy any parent transforms.
             Matrix[] transforms = new Matrix[Model.Bones.Count];
-            // These are bone transforms relative to the parent bone, whereas DrawModel uses
-            // absolute ones.
-            Model.CopyBoneTransformsTo(transforms);
+            // Absolute bone transforms, as DrawModel uses, so meshes on nested bones sit right.
+            Model.CopyAbsoluteBoneTransformsTo(transforms);
 
             // 3.14 is roughly pi, so a left-sided car is turned about half a turn around the y
             // axis to face the other way.
@@ -72,8 +71,8 @@ namespace BelneRix
                     effect.Parameters["ViewI"].SetValue(Matrix.Invert(game1.camera.ViewMatrix));
                     effect.Parameters["Projection"].SetValue(game1.camera.ProjectionMatrix);
 
-                    effect.Parameters["Rim_Start"].SetValue(0.06f);
-                    effect.Parameters["Rim_End"].SetValue(0.2f);
+                    effect.Parameters["Rim_Start"].SetValue(rimstart);
+                    effect.Parameters["Rim_End"].SetValue(rimend);
                     effect.Parameters["Rim_Multiplier"].SetValue(0.4f);
                     effect.Parameters["Rim_Color"].SetValue(Color.White.ToVector4());
 
@@ -114,6 +113,9 @@ namespace BelneRix
                 // throws InvalidCastException.
                 foreach (BasicEffect effect in mesh.Effects)
                 {
+                    // EnableDefaultLighting sets the ambient colour and all three directional
+                    // lights, so it comes first and the settings below stick.
+                    effect.EnableDefaultLighting();
                     effect.PreferPerPixelLighting = true;
                     float dim = 0.7f;
                     if (mesh.Name == "Metal")
@@ -134,10 +136,6 @@ namespace BelneRix
                     effect.DirectionalLight1.DiffuseColor = new Vector3(0.6f, 0.6f, 0.7f);
                     effect.DirectionalLight1.Direction = new Vector3(0.5f, 0.2f, 0.2f);
                     effect.LightingEnabled = true;
-             
-                    // EnableDefaultLighting sets the ambient colour and all three directional
-                    // lights, so any light setting meant to stick has to come after this call.
-                    effect.EnableDefaultLighting();
 
                     effect.View = game1.camera.ViewMatrix;
                     effect.Projection = game1.camera.ProjectionMatrix;

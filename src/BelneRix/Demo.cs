@@ -266,6 +266,11 @@ namespace BelneRix
         bool drawUI;
         System.Threading.Thread extraThread = null;
         System.Threading.Thread loadThread = null;
+        /// <summary>
+        /// Held by Update and Draw, and by the save and load threads while they change the state
+        /// and the canvases, so those changes never land in the middle of a frame.
+        /// </summary>
+        readonly object stateLock = new object();
         public bool isSaving = false;
         public enum StorageCompleteState
         {
@@ -316,16 +321,19 @@ namespace BelneRix
         /// </summary>
         void LoadThread()
         {
-            // Records the pending operation so StorageCompletedCallback can restart a load if
-            // CheckValidDevice has to show the device selector.
-            storageCompleteState = StorageCompleteState.LOAD;
-            CheckValidDevice();
-            paint.SetActive(false);
-            paint2.SetActive(false);
-
-            if (drawUI)
+            lock (stateLock)
             {
-                SetState(GameState.SAVING);
+                // Records the pending operation so StorageCompletedCallback can restart a load if
+                // CheckValidDevice has to show the device selector.
+                storageCompleteState = StorageCompleteState.LOAD;
+                CheckValidDevice();
+                paint.SetActive(false);
+                paint2.SetActive(false);
+
+                if (drawUI)
+                {
+                    SetState(GameState.SAVING);
+                }
             }
 
             int ThreadID = System.Threading.Thread.CurrentThread.ManagedThreadId;
@@ -347,25 +355,28 @@ namespace BelneRix
 
 
             }
-            if (drawUI)
+            lock (stateLock)
             {
-                SetState(GameState.GAME);
-            }
-            switch (painting)
-            {
-                case Painting.PAINTING1:
-                    paint.SetActive(true);
-                    break;
-                case Painting.PAINTING2:
-                    paint2.SetActive(true);
-                    break;
+                if (drawUI)
+                {
+                    SetState(GameState.GAME);
+                }
+                switch (painting)
+                {
+                    case Painting.PAINTING1:
+                        paint.SetActive(true);
+                        break;
+                    case Painting.PAINTING2:
+                        paint2.SetActive(true);
+                        break;
+                }
             }
 
-            // Clears the reference so later code sees that no load is in progress.
+            // Clears the reference so later code sees that no load is in progress, then waits for
+            // a save that is still writing, so its files are left whole.
             loadThread = null;
             if (extraThread != null)
             {
-                extraThread.Abort();
                 extraThread.Join();
                 extraThread = null;
             }
@@ -380,9 +391,8 @@ namespace BelneRix
         {
             if (myGameState.Device == null || !myGameState.Device.IsConnected)
             {
-                // The flag is reset right before it is tested, so the Guide.IsVisible check is the
-                // only thing that stops a second selector from opening.
-                storagePending = false;
+                // The flag stays set until StorageCompletedCallback answers, so a second selector
+                // does not open while one is showing.
                 if (!Guide.IsVisible && !storagePending)
                 {
                     if (myGameState.Device == null || !myGameState.Device.IsConnected)
@@ -408,14 +418,17 @@ namespace BelneRix
         /// </summary>
         void SaveThread()
         {
-            // StorageCompletedCallback reads this value to decide that a selector result should
-            // start a new save.
-            storageCompleteState = StorageCompleteState.SAVE;
-            CheckValidDevice();
-            paint.SetActive(false);
-            paint2.SetActive(false);
-            SetState(GameState.SAVING);
-            isSaving = true;
+            lock (stateLock)
+            {
+                // StorageCompletedCallback reads this value to decide that a selector result should
+                // start a new save.
+                storageCompleteState = StorageCompleteState.SAVE;
+                CheckValidDevice();
+                paint.SetActive(false);
+                paint2.SetActive(false);
+                SetState(GameState.SAVING);
+                isSaving = true;
+            }
 
             int ThreadID = System.Threading.Thread.CurrentThread.ManagedThreadId;
 
@@ -430,23 +443,26 @@ namespace BelneRix
                 paint.SaveTexture(myGameState.Device);
                 paint2.SaveTexture(myGameState.Device);
             }
-            SetState(GameState.GAME);
-            switch (painting)
+            lock (stateLock)
             {
-                case Painting.PAINTING1:
-                    paint.SetActive(true);
-                    break;
-                case Painting.PAINTING2:
-                    paint2.SetActive(true);
-                    break;
+                SetState(GameState.GAME);
+                switch (painting)
+                {
+                    case Painting.PAINTING1:
+                        paint.SetActive(true);
+                        break;
+                    case Painting.PAINTING2:
+                        paint2.SetActive(true);
+                        break;
+                }
             }
             // Update only calls Exit when isQuiting is set and extraThread is null, so clearing it
-            // here lets a pending quit go ahead once the save has finished.
+            // here lets a pending quit go ahead once the save has finished. A save started since
+            // then is waited for, not cut short.
             extraThread = null;
             isSaving = false;
             if (extraThread != null)
             {
-                extraThread.Abort();
                 extraThread.Join();
                 extraThread = null;
             }
@@ -843,6 +859,7 @@ namespace BelneRix
         /// </summary>
         void StorageCompletedCallback(IAsyncResult result)
         {
+            storagePending = false;
             try
             {
                 MyGameState state = (MyGameState)result.AsyncState;
@@ -873,9 +890,9 @@ namespace BelneRix
                     SaveGame();
                 }
             }
-            catch
+            catch (Exception e)
             {
-
+                Debug.WriteLine("Storage failed: " + e.Message);
             }
 
         }
@@ -1933,6 +1950,7 @@ namespace BelneRix
 
                     if (swapTimer > 1000f)
                     {
+                        swapTimer = 0;
                         painting = Painting.PAINTING2;
                         if (camera.camera.eye.Z < 5.9f)
                         {
@@ -1961,6 +1979,7 @@ namespace BelneRix
                     }
                     if (swapTimer2 > 1000f)
                     {
+                        swapTimer2 = 0;
                         painting = Painting.PAINTING1;
                         paint2.SetActive(false, new Vector2());
                         paint.SetActive(true, new Vector2(0, 382));
@@ -2062,84 +2081,87 @@ namespace BelneRix
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Update(GameTime gameTime)
         {
-            // Components update even when the window is not focused. The checks below only skip
-            // the game logic.
-            base.Update(gameTime);
-
-            // If game is not in focus, return
-            if (!IsActive)
-                return;
-
-            // Updating UI.
-            progressBar.Update(gameTime);
-            splatFX.Update(gameTime);
-
-            UpdateDemoContent(gameTime);
-
-            DigitalCamera.Update(gameTime);
-            timerManager.Update(gameTime);
-
-            // TotalGameTime.Milliseconds is only the 0-999 millisecond part of the total time, not
-            // elapsed time, so this sum grows by an amount unrelated to frame length.
-            currentGameTime += gameTime.TotalGameTime.Milliseconds;
-
-
-            float deltaTime = (gameTime.ElapsedGameTime).Ticks / 10000000f;
-
-            // Update Paint 
-            if (currentState != GameState.DEMOOVER && !bBoomBoxMode || currentState != GameState.SAVING)
+            lock (stateLock)
             {
-                paint.Update(gameTime);
-                paint2.Update(gameTime);
-            }
-            switch (currentState)
-            {
-                case GameState.PROJECTOR:
-                    UpdateProjectorMode(gameTime);
-                    break;
-                case GameState.TUTORIAL:
-                    gameStateTutorial.Update(gameTime);
-                    break;
-                case GameState.DEMOOVER:
-                    UpdateDemoOver(gameTime);
-                    break;
-                case GameState.INTRO:
-                    UpdateIntro(gameTime);
-                    break;
-                case GameState.GAME:
-                    UpdateGame(gameTime);
-                    break;
-                case GameState.PAUSED:
-                    gameStatePaused.Update(gameTime);
-                    break;
-                case GameState.CAMERAMODE:
-                    UpdateBloom();
-                    break;
-                case GameState.LOGO:
-                    UpdateLogo(gameTime);
-                    break;
-                case GameState.DEBUG:
-                    UpdateDebug(gameTime);
-                    break;
-                case GameState.SAVING:
-                    UpdateSaving(gameTime);
-                    break;
-            }
+                // Components update even when the window is not focused. The checks below only skip
+                // the game logic.
+                base.Update(gameTime);
+
+                // If game is not in focus, return
+                if (!IsActive)
+                    return;
+
+                // Updating UI.
+                progressBar.Update(gameTime);
+                splatFX.Update(gameTime);
+
+                UpdateDemoContent(gameTime);
+
+                DigitalCamera.Update(gameTime);
+                timerManager.Update(gameTime);
+
+                // TotalGameTime.Milliseconds is only the 0-999 millisecond part of the total time, not
+                // elapsed time, so this sum grows by an amount unrelated to frame length.
+                currentGameTime += gameTime.TotalGameTime.Milliseconds;
+
+
+                float deltaTime = (gameTime.ElapsedGameTime).Ticks / 10000000f;
+
+                // Update Paint 
+                if (currentState != GameState.DEMOOVER && !bBoomBoxMode || currentState != GameState.SAVING)
+                {
+                    paint.Update(gameTime);
+                    paint2.Update(gameTime);
+                }
+                switch (currentState)
+                {
+                    case GameState.PROJECTOR:
+                        UpdateProjectorMode(gameTime);
+                        break;
+                    case GameState.TUTORIAL:
+                        gameStateTutorial.Update(gameTime);
+                        break;
+                    case GameState.DEMOOVER:
+                        UpdateDemoOver(gameTime);
+                        break;
+                    case GameState.INTRO:
+                        UpdateIntro(gameTime);
+                        break;
+                    case GameState.GAME:
+                        UpdateGame(gameTime);
+                        break;
+                    case GameState.PAUSED:
+                        gameStatePaused.Update(gameTime);
+                        break;
+                    case GameState.CAMERAMODE:
+                        UpdateBloom();
+                        break;
+                    case GameState.LOGO:
+                        UpdateLogo(gameTime);
+                        break;
+                    case GameState.DEBUG:
+                        UpdateDebug(gameTime);
+                        break;
+                    case GameState.SAVING:
+                        UpdateSaving(gameTime);
+                        break;
+                }
 
 
 
-            if (messageBox != null)
-            {
-                messageBox.Update(gameTime);
-            }
+                if (messageBox != null)
+                {
+                    messageBox.Update(gameTime);
+                }
 
-            // Runs after the state handlers so that their pressed checks compare against last
-            // frame's input.
-            controller.Update(gameTime);
-            // Quitting waits until any save thread has cleared extraThread.
-            if (isQuiting && extraThread == null)
-            {
-                Exit();
+                // Runs after the state handlers so that their pressed checks compare against last
+                // frame's input.
+                controller.Update(gameTime);
+                // Quitting waits until any save thread has cleared extraThread.
+                if (isQuiting && extraThread == null)
+                {
+                    Exit();
+                }
             }
         }
 
@@ -2570,22 +2592,25 @@ namespace BelneRix
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Draw(GameTime gameTime)
         {
-            // While a Guide dialog is open the scene is not drawn and vertical sync is turned off;
-            // it is never turned back on in this file.
-            if (!Guide.IsVisible)
+            lock (stateLock)
             {
-                graphics.GraphicsDevice.Clear(Color.Black);
-                DrawScene(gameTime);
-                progressBar.Draw(gameTime);
-                splatFX.Draw(gameTime);
-                RestoreRenderState();
-                UpdateFrameRate(gameTime);
-            }
-            else
-            {
+                // While a Guide dialog is open the scene is not drawn and vertical sync is turned off;
+                // it is never turned back on in this file.
+                if (!Guide.IsVisible)
+                {
+                    graphics.GraphicsDevice.Clear(Color.Black);
+                    DrawScene(gameTime);
+                    progressBar.Draw(gameTime);
+                    splatFX.Draw(gameTime);
+                    RestoreRenderState();
+                    UpdateFrameRate(gameTime);
+                }
+                else
+                {
 
-                graphics.GraphicsDevice.Clear(Color.Black);
-                graphics.SynchronizeWithVerticalRetrace = false;
+                    graphics.GraphicsDevice.Clear(Color.Black);
+                    graphics.SynchronizeWithVerticalRetrace = false;
+                }
             }
         }
 

@@ -300,7 +300,9 @@ namespace BelneRix
             }
             catch
             {
-
+                // A sheet that no longer fits the tiles keeps the photos read so far, and the
+                // count says so.
+                game.photoCount = photos.Count;
             }
             if (photos.Count != 0)
             {
@@ -476,11 +478,11 @@ namespace BelneRix
             game.UpdateGameCamera(time);
             if (game.controller.IsAnyButtonPressed(Buttons.A))
             {
-                game.audioManager.PlayFX("Camera_Full");
-                // The full sound plays on every press; the shutter sound follows only when under
-                // the sixteen-photo limit.
+                // The full sound plays only at the sixteen-photo limit; under it the shutter
+                // sound plays.
                 if (game.photoCount >= 16)
                 {
+                    game.audioManager.PlayFX("Camera_Full");
                     return;
                 }
                 game.audioManager.PlayFX("Camera_TakePhoto");
@@ -577,10 +579,12 @@ namespace BelneRix
 
         /// <summary>
         /// Removes by the selection's index, which ReindexPhotos keeps matching list positions;
-        /// currentlySelected still holds the removed photo until the gallery reselects.
+        /// currentlySelected still holds the removed photo, its texture disposed, until the gallery
+        /// reselects.
         /// </summary>
         void messageBox_onOk(object sender, EventArgs e)
         {
+            currentlySelected.image.Dispose();
             photos.RemoveAt(currentlySelected.index);
             game.photoCount--;
             ReindexPhotos();

@@ -35,18 +35,13 @@ namespace BelneRix
         }
 
         /// <summary>
-        /// Requires LoadContent with a non-null endImage first, since this reads end.Width; only X
-        /// changes. Example: viewport 1280, cap 32, text 200 wide gives 640 - 16 - 100 = 524.
+        /// Only X changes. Draw already centres the text and its caps on position, so this puts
+        /// position at the middle of the viewport: 640 for a viewport 1280 wide.
         /// </summary>
         public void CenterScreen()
         {
-            Vector2 measure = Font.MeasureString(Text);
-            int len = (int)measure.X;
-
-            float offset = game.graphics.GraphicsDevice.Viewport.Width / 2 - this.end.Width / 2;
-            // Draw shifts everything left again by half the text width, so the text width is taken
-            // off twice in total.
-            position = new Vector2(offset - len / 2, position.Y);
+            float offset = game.graphics.GraphicsDevice.Viewport.Width / 2;
+            position = new Vector2(offset, position.Y);
         }
 
         public void LoadContent(string font, string endImage, string tileImage)
@@ -337,6 +332,7 @@ namespace BelneRix
                     // A missing photo file also resets the game's photo count so it matches
                     // storage.
                     game.photoCount = 0;
+                    returnTex.Dispose();
                     return null;
                 }
 
@@ -386,9 +382,6 @@ namespace BelneRix
         {
             try
             {
-                // The texture is created before the checks, so on a null return it is never used
-                // or disposed here.
-                Texture2D returnTex = new Texture2D(game.graphics.GraphicsDevice, game.graphics.PreferredBackBufferWidth, game.graphics.PreferredBackBufferHeight, 1, TextureUsage.None, SurfaceFormat.Color);
                 string filename = Path.Combine(game.container.Path, painting);
 
                 if (!game.container.StorageDevice.IsConnected)
@@ -401,6 +394,8 @@ namespace BelneRix
                     return null;
                 }
                 
+                // The texture is made only once there is a file to read into it.
+                Texture2D returnTex = new Texture2D(game.graphics.GraphicsDevice, game.graphics.PreferredBackBufferWidth, game.graphics.PreferredBackBufferHeight, 1, TextureUsage.None, SurfaceFormat.Color);
                 FileStream fileStream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 if (fileStream.CanRead)
@@ -423,8 +418,8 @@ namespace BelneRix
                         }
                         
                     }
-                    returnTex.SetData<uint>(saveData.ScreenShot);
                     reader.Close();
+                    returnTex.SetData<uint>(saveData.ScreenShot);
                 }
 
                 fileStream.Close();

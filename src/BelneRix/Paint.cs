@@ -346,8 +346,7 @@ namespace BelneRix
 					this.isProgressVisible = true;
 					this.game.progressBar.SetEnabled(true);
 					float value = 0f;
-					this.markerScale += this.game.controller.GetGamePadLeftThumbStick(0).X;
-					value = this.markerScale / (this.maxDecalSize + this.minDecalSize);
+					value = this.DecalScale / (this.maxDecalSize + this.minDecalSize);
 					this.game.progressBar.SetText("Decal Size");
 					this.game.progressBar.SetValue(value);
 				}
@@ -633,6 +632,7 @@ namespace BelneRix
 				if (drip.Alpha <= 0f)
 				{
 					this.Drips.Remove(drip);
+					i--;
 				}
 			}
 		}
@@ -732,8 +732,8 @@ namespace BelneRix
 			}
 			// The previous canvas is redrawn into the target first, because DiscardContents loses
 			// it. Each frame's dabs therefore build up on top of all earlier ones.
-			this.renderTarget.GraphicsDevice.Clear(Color.Black);
 			this.game.GraphicsDevice.SetRenderTarget(0, this.renderTarget);
+			this.renderTarget.GraphicsDevice.Clear(Color.Black);
 			this.game.GraphicsDevice.DepthStencilBuffer = this.shadowDepthStencilBuffer;
 			if (this.renderTargetTex != null)
 			{
@@ -836,8 +836,8 @@ namespace BelneRix
 			this.game.GraphicsDevice.DepthStencilBuffer = this.oldBuffer;
 			// Second pass: the canvas plus the pointer go into a separate target, so the pointer
 			// is never baked into the painting.
-			this.renderTarget2.GraphicsDevice.Clear(Color.Red);
 			this.game.GraphicsDevice.SetRenderTarget(0, this.renderTarget2);
+			this.renderTarget2.GraphicsDevice.Clear(Color.Red);
 			this.game.GraphicsDevice.DepthStencilBuffer = this.shadowDepthStencilBuffer;
 			this.game.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 			// The origin is at the bottom centre, and the position matches it, so the canvas lands

@@ -92,9 +92,9 @@ namespace BelneRix
 
                      if (car.Position.X >= EndPoint)
                      {                         
-                         // Removing at i without stepping back skips the next car's update for
-                         // this frame.
+                         // Stepping back lets the next car, now at i, update this frame too.
                          cars.RemoveAt(i);
+                         i--;
                      }
                  }
                  else
@@ -104,6 +104,7 @@ namespace BelneRix
                      if (car.Position.X <= EndPoint)
                      {                         
                          cars.RemoveAt(i);
+                         i--;
                      }
                  }
              }

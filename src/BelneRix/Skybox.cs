@@ -30,7 +30,7 @@ namespace BelneRix
             this.game = game;
             this.model = model;
 
-            // View is set once here; Draw only updates World and Projection.
+            // View is set here and again on every Draw, as the camera moves.
             CameraComponent camera = ((Demo)Game).camera;
 
             foreach (ModelMesh mesh in model.Meshes)
@@ -69,9 +69,8 @@ namespace BelneRix
                         BasicEffect basicEffect = (BasicEffect)effect;
                         // Bone transform first, then scale, then rotation about the world Y axis.
                         basicEffect.World = boneTransforms[mesh.ParentBone.Index] * Matrix.CreateScale(scale) * Matrix.CreateRotationY(rot);
-                        // Projection takes the combined view-projection, so the View set in the
-                        // constructor also affects the result.
-                        basicEffect.Projection = camera.ViewProjectionMatrix;
+                        basicEffect.View = camera.ViewMatrix;
+                        basicEffect.Projection = camera.ProjectionMatrix;
                         basicEffect.DiffuseColor = ambientColor;
                         basicEffect.DirectionalLight1.Enabled = true;
                         basicEffect.DirectionalLight1.DiffuseColor = new Vector3(1f, 1f, 1f);

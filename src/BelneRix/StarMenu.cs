@@ -617,6 +617,8 @@ namespace BelneRix
 					// A hard cast: every mesh effect of a model drawn here must be a BasicEffect,
 					// or an InvalidCastException is thrown.
 					BasicEffect ef = (BasicEffect)effect;
+					// Default lighting first, so the ambient colour and light below stick.
+					ef.EnableDefaultLighting();
 					ef.PreferPerPixelLighting = true;
 
 					Vector3 ambient = new Vector3(game.ambientLightColor.X,
@@ -631,7 +633,6 @@ namespace BelneRix
 					ef.DirectionalLight1.Direction = new Vector3(0.5f, 0.2f, 0.2f);
 					ef.LightingEnabled = true;
 
-					ef.EnableDefaultLighting();
 					ef.View = game.camera.ViewMatrix;
 					ef.Projection = game.camera.ProjectionMatrix;
 					ef.World = worldMatrix;
@@ -810,6 +811,7 @@ namespace BelneRix
                         {
                             currentState = State.Nozzles;
                             movePos = new Vector3(0.0f, 2.0f, 2.0f);
+                            currentSelectedNozzle = 0;
                             CurrentlySelected = (StarMenuItem)Nozzles[0];
                             game.paint.SetBrush(CurrentlySelected.brushTexture);
 							game.paint2.SetBrush(CurrentlySelected.brushTexture);

@@ -242,6 +242,14 @@ namespace Microsoft.Xna.Framework.Graphics
             }
             source.CopyTo(pixels);
         }
+
+        /// <summary>
+        /// Lets go of the pixels; a disposed texture is not drawn or read again.
+        /// </summary>
+        public void Dispose()
+        {
+            pixels = null;
+        }
     }
 
     public class ResolveTexture2D : Texture2D

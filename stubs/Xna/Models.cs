@@ -47,11 +47,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             destinationBoneTransforms[0] = Matrix.Identity;
         }
-
-        public void CopyBoneTransformsTo(Matrix[] destinationBoneTransforms)
-        {
-            destinationBoneTransforms[0] = Matrix.Identity;
-        }
     }
 
     public class EffectParameter

@@ -13,16 +13,16 @@ namespace BelneRix.Tests
         }
 
         [Fact]
-        public void IntroCameraFliesAlongTheSecondDefaultShot()
+        public void IntroCameraFliesAlongTheFirstDefaultShot()
         {
-            // INTRO starts the "default" group on its second shot; 50 frames in, it has covered a
+            // INTRO starts the "default" group on its first shot; 50 frames in, it has covered a
             // tenth of a shot per second since starting at 0.01.
             using (GameRun run = new GameRun("499\n"))
             {
                 Assert.Equal(Demo.GameState.INTRO, run.Game.currentState);
                 float amount = 0.01f + 0.1f * 50 / 60f;
-                Vector3 eye = Vector3.Lerp(new Vector3(-103.894f, 2.89345f, -13.3902f), new Vector3(-105.443f, 2.89345f, -29.2122f), amount);
-                Vector3 target = Vector3.Lerp(new Vector3(-22.0093f, 1.02322f, -21.4073f), new Vector3(-23.5584f, 1.02322f, -37.2293f), amount);
+                Vector3 eye = Vector3.Lerp(new Vector3(-29.2226f, -1.21745f, 17.0055f), new Vector3(7.47317f, -1.43173f, 14.6409f), amount);
+                Vector3 target = Vector3.Lerp(new Vector3(-26.0267f, -0.995784f, 12.5905f), new Vector3(1.70785f, -1.16604f, -5.03966f), amount);
                 Near(eye, run.Game.camera.Position, 0.3f);
                 Assert.True(Vector3.Dot(Vector3.Normalize(target - eye), run.Game.camera.ViewDirection) > 0.999f);
             }

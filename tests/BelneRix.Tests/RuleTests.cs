@@ -95,19 +95,25 @@ namespace BelneRix.Tests
         }
 
         [Fact]
-        public void CameraShotsStartOnTheGroupsSecondShotAndWrapToItsFirst()
+        public void CameraShotsStartOnTheGroupsFirstShotAndWrapAfterItsLast()
         {
             Demo game = new Demo();
             game.camerashotManager.SetCameraGroup("paused");
             game.camerashotManager.Update(Frame(1));
-            Vector3 second = Vector3.Lerp(new Vector3(-5.34895f, -1.5723f, 0.42879f), new Vector3(-6.68658f, 0.780565f, -4.80379f), 0.01f);
-            Assert.True((game.camera.Position - second).Length() < 0.01f, "at " + game.camera.Position);
-            // A tenth of the shot a second: just under ten seconds later the first shot starts.
+            Vector3 first = Vector3.Lerp(new Vector3(-0.990028f, -2.76127f, 14.1169f), new Vector3(-0.677205f, -2.76127f, 13.9235f), 0.01f);
+            Assert.True((game.camera.Position - first).Length() < 0.01f, "at " + game.camera.Position);
+            // A tenth of the shot a second: just under ten seconds later the second shot starts.
             for (int i = 0; i < 620; i++)
             {
                 game.camerashotManager.Update(Frame(16));
             }
-            Vector3 first = Vector3.Lerp(new Vector3(-0.990028f, -2.76127f, 14.1169f), new Vector3(-0.677205f, -2.76127f, 13.9235f), 0.01f);
+            Vector3 second = Vector3.Lerp(new Vector3(-5.34895f, -1.5723f, 0.42879f), new Vector3(-6.68658f, 0.780565f, -4.80379f), 0.01f);
+            Assert.True((game.camera.Position - second).Length() < 0.01f, "at " + game.camera.Position);
+            // After the last shot the group wraps to its first.
+            for (int i = 0; i < 625; i++)
+            {
+                game.camerashotManager.Update(Frame(16));
+            }
             Assert.True((game.camera.Position - first).Length() < 0.01f, "at " + game.camera.Position);
         }
     

@@ -23,7 +23,7 @@ namespace BelneRix.Tests
             using (GameRun run = new GameRun(script, trial: false))
             {
                 Assert.Contains("sound: Camera_PowerOn", run.Output);
-                Assert.Equal(17, GameRun.Count(run.Output, "sound: Camera_Full"));
+                Assert.Equal(1, GameRun.Count(run.Output, "sound: Camera_Full"));
                 Assert.Equal(16, GameRun.Count(run.Output, "sound: Camera_TakePhoto"));
                 Assert.Contains("1 / 16", run.Output);
                 Assert.Contains("sound: Photo_Slide", run.Output);

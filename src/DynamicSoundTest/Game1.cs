@@ -234,7 +234,8 @@ namespace DynamicSoundTest
                 // cpl keeps the playlist being played, separate from pl, so browsing with Up/Down
                 // does not change what plays next or what "Now Playing" shows.
                 cpl = pl;
-                playcount++;
+                // A new run starts at one, even while an earlier run is still playing.
+                playcount = 1;
             }
             base.Update(gameTime);
         }

@@ -127,6 +127,8 @@ namespace Grafitti
 				{
 					BasicEffect be = (BasicEffect)effect;
 					
+                    // EnableDefaultLighting comes first, so the light set-up below is what draws.
+                    be.EnableDefaultLighting();
 					be.PreferPerPixelLighting = true;
                     // Ambient comes from the colour the debug menu tunes.
                     Vector3 ambient = new Vector3(game.ambientLightColor.X, game.ambientLightColor.Y, game.ambientLightColor.Z);
@@ -141,10 +143,6 @@ namespace Grafitti
                   
                     be.LightingEnabled = true;
 
-
-                    // EnableDefaultLighting is called after the light set-up above, so it can
-                    // replace the direction, colours and per-pixel setting chosen there.
-                    be.EnableDefaultLighting();
 					be.Texture = material;
 					be.View = game.camera.ViewMatrix;
 					be.Projection = game.camera.ProjectionMatrix;

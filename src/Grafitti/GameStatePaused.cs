@@ -537,11 +537,12 @@ namespace Grafitti
                 // Photo is stored by value, so the changed copy must be written back or the motion
                 // is lost.
                 photos[i] = p;
-                // After Remove the loop index still moves forward, so the next photo skips its
-                // update for one frame. It is removed at Y > 1300, below the screen.
+                // It is removed at Y > 1300, below the screen; stepping back lets the next photo,
+                // now at i, move and draw this frame too.
                 if (p.position.Y > 1300)
                 {                    
                     photos.Remove(p);                    
+                    i--;
                 }
             }
             

@@ -313,8 +313,8 @@ namespace Grafitti
                 return (float)pos;
             }
 
-            // With nothing playing the position reads as 1.0, so DrawTexture shrinks the left reel
-            // to its minimum and the right reel to its full 1.5 scale.
+            // Before any song has started the position reads as 1.0, so DrawTexture shrinks the left
+            // reel to its minimum and the right reel to its full 1.5 scale.
             return 1.0f;
         }
 
@@ -340,6 +340,7 @@ namespace Grafitti
             if (songcount > 0)
             {
                 MediaPlayer.Play(pl.Songs[currentsong]);
+                currentSong = pl.Songs[currentsong];
                 currentplayingsong = currentsong;
                 cpl = pl;
                 playcount++;
@@ -352,7 +353,8 @@ namespace Grafitti
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         public override void Update(GameTime gameTime)
         {
-            if (MediaPlayer.State == MediaState.Playing || MediaPlayer.State == MediaState.Paused)
+            // With no playlists cpl is null, so music started outside the game is left alone.
+            if ((MediaPlayer.State == MediaState.Playing || MediaPlayer.State == MediaState.Paused) && cpl != null)
             {
                 // Advancing on PlayPosition >= Duration plays the next song from the browsed
                 // playlist pl, which may differ from the finished one's cpl. PlaySong then makes

@@ -40,11 +40,10 @@ namespace Grafitti
         public void StartFade()
         {
             // Calling again in the same state does nothing, so the interval is not reset
-            // mid-transition.
+            // mid-transition. Update then removes the splats one at a time, oldest first.
             if (currentSplatState == SplatState.REMOVING) return;
             currentSplatState = SplatState.REMOVING;
             currentSplatTime = 1000;
-            Clear();
         }
         public void StartSplat()
         {
@@ -137,10 +136,14 @@ namespace Grafitti
         {
             timer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-            // At most one splat is spawned per update, however much time has passed.
+            // At most one splat is spawned or removed per update, however much time has passed.
             if (timer >= nextSplatTime && CurrentItems.Count < totalSplatCount && currentSplatState == SplatState.ADDING)
             {
                 SpawnSplat();
+            }
+            if (timer >= currentSplatTime && CurrentItems.Count > 0 && currentSplatState == SplatState.REMOVING)
+            {
+                RemoveSplat();
             }
         }
 

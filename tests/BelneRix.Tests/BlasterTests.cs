@@ -25,6 +25,9 @@ namespace BelneRix.Tests
                 Assert.Contains("NOW PLAYING  | Can Rattle", run.Output);
                 Assert.Equal(MediaState.Paused, MediaPlayer.State);
                 Assert.True(MediaPlayer.Volume > 0.5f);
+                // Half a second into a two-second song, the tape has wound on.
+                GhettoBlaster blaster = run.Game.Components.OfType<GhettoBlaster>().Single();
+                Assert.InRange(blaster.GetTrackPosition(), 0.1f, 0.5f);
             }
             // X again resumes; right picks the next song, Y the next EQ colour, the left stick
             // turns the volume down, and B leaves with the music playing.

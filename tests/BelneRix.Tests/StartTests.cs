@@ -1,4 +1,8 @@
+using System;
+using System.Linq;
 using System.Text.RegularExpressions;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace BelneRix.Tests
@@ -31,10 +35,27 @@ namespace BelneRix.Tests
                 Assert.Contains("sound: Scratch", run.Output);
                 Assert.Contains("guide: ShowSignIn", run.Output);
             }
+            // In the black book the splats fade one at a time: some are left a second or so in,
+            // and none five seconds later.
             using (GameRun run = new GameRun("460\n2 A\n420\n"))
             {
                 Assert.Equal(Demo.GameState.TUTORIAL, run.Game.currentState);
+                Assert.True(SplatPixels(run) > 0);
             }
+            using (GameRun run = new GameRun("460\n2 A\n720\n"))
+            {
+                Assert.Equal(0, SplatPixels(run));
+            }
+        }
+
+        /// <summary>
+        /// The splats as they stand, drawn black over a white screen.
+        /// </summary>
+        static int SplatPixels(GameRun run)
+        {
+            run.Game.GraphicsDevice.Clear(Color.White);
+            run.Game.splatFX.Draw(new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero));
+            return run.Screen().Count(c => c == Color.Black);
         }
 
         [Fact]

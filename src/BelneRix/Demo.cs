@@ -1643,8 +1643,9 @@ namespace BelneRix
                 starMenu.InitPaintGroups();
                 // Play the particle effect
                 splatFX.StartSplat();
-                // A new handler is added on every A press, so repeated presses before the
-                // transition finishes will fire it more than once.
+                // Taken off before it is added, so repeated presses before the transition finishes
+                // still fire it once.
+                splatFX.onTransitionFinished -= new SplatFX.onTranisitionComplete(splatFX_onTransitionFinished);
                 splatFX.onTransitionFinished += new SplatFX.onTranisitionComplete(splatFX_onTransitionFinished);
             }
 
@@ -1698,9 +1699,9 @@ namespace BelneRix
             exitProjectorModeMessageBox.Update(gameTime);
             if (controller.IsGamePadButtonPressed(0, Buttons.Start))
             {
+                // Reset drops the handler an earlier Start added, so one OK runs it once.
+                exitProjectorModeMessageBox.Reset();
                 exitProjectorModeMessageBox.Show("Exit projector mode", "Are you sure you want to exit projector mode?");
-                // The handler is added each time Start is pressed, so it can run several times on
-                // a single OK.
                 exitProjectorModeMessageBox.onOk += new MessageBox.onOkEvent(exitProjectorModeMessageBox_onOk);
             }
             if (controller.IsAnyButtonPressed(Buttons.RightStick))
@@ -2064,7 +2065,7 @@ namespace BelneRix
 
         /// <summary>
         /// Each ambient sound schedules the next one at a random delay between 100000 and 220000
-        /// timer units, so the chain runs for the whole session.
+        /// timer units (milliseconds of game time), so the chain runs for the whole session.
         /// </summary>
         void timer_onFinishedEvent(object sender, EventArgs e)
         {
@@ -2100,9 +2101,8 @@ namespace BelneRix
                 DigitalCamera.Update(gameTime);
                 timerManager.Update(gameTime);
 
-                // TotalGameTime.Milliseconds is only the 0-999 millisecond part of the total time, not
-                // elapsed time, so this sum grows by an amount unrelated to frame length.
-                currentGameTime += gameTime.TotalGameTime.Milliseconds;
+                // Milliseconds of game time, so timers run in milliseconds.
+                currentGameTime += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
 
                 float deltaTime = (gameTime.ElapsedGameTime).Ticks / 10000000f;

@@ -68,6 +68,8 @@ namespace BelneRix
 		private float userBrushSpeed = 400f;
 		private float scale = 16f;
 		private float userScale = -0.5f;
+		// One generator for every dab, so dabs drawn within one clock tick still turn differently.
+		private System.Random dabRandom = new System.Random();
 		private float markerScale = 15f;
 		private float maxBrushSize = 200f;
 		private float minBrushSize = 4f;
@@ -353,9 +355,9 @@ namespace BelneRix
 				this.scale = 500f;
 				this.alphaScalar = this.alpha;
 				// The 500 set just above is replaced at once. Decal scale becomes 20 plus
-				// userScale, clamped to 20..800.
+				// userScale, clamped to 20..800; userScale itself keeps the brush's -150..150.
 				this.scale = MathHelper.Clamp(20f + this.userScale, 20f, 800f);
-				this.userScale = MathHelper.Clamp(this.userScale, 20f, 800f);
+				this.userScale = MathHelper.Clamp(this.userScale, -150f, 150f);
 			}
 			if (this.currentPaintState == PaintState.Brush)
 			{
@@ -788,7 +790,7 @@ namespace BelneRix
 				}
 				// Each spray or marker dab gets a random rotation so repeated dabs do not show one
 				// fixed texture pattern. Decals use the player's rotation instead.
-				float num2 = (float)new System.Random().NextDouble();
+				float num2 = (float)this.dabRandom.NextDouble();
 				if (this.currentPaintState == PaintState.Decals)
 				{
 					num2 = this.decalRotation;

@@ -75,7 +75,8 @@ namespace BelneRix.Tests
         [Fact]
         public void AmbienceReplaysOnATimer()
         {
-            using (GameRun run = new GameRun("1000\n"))
+            // Each sound waits 100 to 220 seconds of game time, so two take at most 440 s.
+            using (GameRun run = new GameRun("26500\n"))
             {
                 Assert.True(GameRun.Count(run.Output, "sound: TimerBased") >= 2);
             }

@@ -83,7 +83,7 @@ namespace BelneRix
 		private int painDist = 10;
 		private Color pColor = Color.Red;
 		private float colorf = 1f;
-		private Vector2 velocity = new Vector2(512f, 400f);
+		private Vector2 rollerPosition = new Vector2(512f, 400f);
 		private float maxSpeed = 10f;
 		/// <summary>
 		/// The painting name is the key passed to LoadSave for both loading and saving.
@@ -189,23 +189,23 @@ namespace BelneRix
 		public void UpdateSprayPaint(GameTime gameTime)
 		{
 			// Ticks are 100 ns units, so this gives seconds. At 60 fps it is about 0.0167.
-			float num = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
+			float elapsed = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
 			// isProgressVisible still holds last frame's value here, so the pointer stays put on
 			// any frame after a size, speed or rotate bar was shown.
 			if (this.controlEnabled && !this.isProgressVisible)
 			{
 				if (this.game.ButtonBrushMovementStick == Buttons.RightStick)
 				{
-					this.position.X += this.game.controller.GetGamePadRightThumbStick(0).X * (float)(this.brushSpeed * num);
-					this.position.Y -= this.game.controller.GetGamePadRightThumbStick(0).Y * (float)(this.brushSpeed * num);
+					this.position.X += this.game.controller.GetGamePadRightThumbStick(0).X * (this.brushSpeed * elapsed);
+					this.position.Y -= this.game.controller.GetGamePadRightThumbStick(0).Y * (this.brushSpeed * elapsed);
 				}
 				else
 				{
-					this.position.X += this.game.controller.GetGamePadLeftThumbStick(0).X * (float)(this.brushSpeed * num);
-					this.position.Y -= this.game.controller.GetGamePadLeftThumbStick(0).Y * (float)(this.brushSpeed * num);
+					this.position.X += this.game.controller.GetGamePadLeftThumbStick(0).X * (this.brushSpeed * elapsed);
+					this.position.Y -= this.game.controller.GetGamePadLeftThumbStick(0).Y * (this.brushSpeed * elapsed);
 				}
-				this.position.X = MathHelper.Clamp(this.position.X, 0f, (float)this.game.graphics.PreferredBackBufferWidth);
-				this.position.Y = MathHelper.Clamp(this.position.Y, 0f, (float)this.game.graphics.PreferredBackBufferHeight);
+				this.position.X = MathHelper.Clamp(this.position.X, 0f, this.game.graphics.PreferredBackBufferWidth);
+				this.position.Y = MathHelper.Clamp(this.position.Y, 0f, this.game.graphics.PreferredBackBufferHeight);
 			}
 			// Cleared after the movement check. The branches below set it again while a bar is
 			// held, and the end of this method hides the bar if none did.
@@ -214,7 +214,7 @@ namespace BelneRix
 			{
 				if (this.game.controller.IsGamePadButtonDown(0, Buttons.Y))
 				{
-					this.userBrushSpeed += this.game.controller.GetGamePadLeftThumbStick(0).X * num * 500f;
+					this.userBrushSpeed += this.game.controller.GetGamePadLeftThumbStick(0).X * elapsed * 500f;
 				}
 				if (this.currentPaintState == PaintState.Markers)
 				{
@@ -229,12 +229,12 @@ namespace BelneRix
 			{
 				if (this.game.controller.IsGamePadButtonDown(0, Buttons.X))
 				{
-					this.DecalScale += this.game.controller.GetGamePadLeftThumbStick(0).X * num;
+					this.DecalScale += this.game.controller.GetGamePadLeftThumbStick(0).X * elapsed;
 					this.DecalScale = MathHelper.Clamp(this.DecalScale, this.minDecalSize, this.maxDecalSize);
 				}
 				if (this.game.controller.IsGamePadButtonDown(0, Buttons.B))
 				{
-					this.decalRotation += this.game.controller.GetGamePadLeftThumbStick(0).X * num;
+					this.decalRotation += this.game.controller.GetGamePadLeftThumbStick(0).X * elapsed;
 				}
 			}
 			// Pointer speed follows the user setting and the wall distance. For example, (200 +
@@ -242,22 +242,22 @@ namespace BelneRix
 			this.brushSpeed = MathHelper.Clamp((200f + this.userBrushSpeed) * this.game.DistanceFromSprayableObject, 10f, 400f);
 			// The spray trigger is read after this easing value is set.
 			this.game.controller.TriggerEase = 4f;
-			float num2 = 0f;
+			float trigger = 0f;
 			if (this.game.ButtonSpray == Buttons.LeftTrigger)
 			{
-				num2 = this.game.controller.GetGamePadLeftTrigger(0);
+				trigger = this.game.controller.GetGamePadLeftTrigger(0);
 			}
 			else
 			{
-				num2 = this.game.controller.GetGamePadRightTrigger(0);
+				trigger = this.game.controller.GetGamePadRightTrigger(0);
 			}
-			if (this.currentPaintState == PaintState.Decals && num2 > 0.4f)
+			if (this.currentPaintState == PaintState.Decals && trigger > 0.4f)
 			{
 				this.alphaScalar = 1f;
 			}
 			// Only a deep trigger press counts as the brush being down, for the trial timer and
 			// for drips. A light press still sprays faintly through alpha.
-			if (num2 > 0.8f)
+			if (trigger > 0.8f)
 			{
 				if (Guide.IsTrialMode)
 				{
@@ -278,24 +278,24 @@ namespace BelneRix
 				// drips about twice a second.
 				if (this.timer > 500f)
 				{
-					bool flag = true;
-					if (this.position.X < this.startPos.X - (float)this.painDist)
+					bool heldStill = true;
+					if (this.position.X < this.startPos.X - this.painDist)
 					{
-						flag = false;
+						heldStill = false;
 					}
-					if (this.position.X > this.startPos.X + (float)this.painDist)
+					if (this.position.X > this.startPos.X + this.painDist)
 					{
-						flag = false;
+						heldStill = false;
 					}
-					if (this.position.Y < this.startPos.Y - (float)this.painDist)
+					if (this.position.Y < this.startPos.Y - this.painDist)
 					{
-						flag = false;
+						heldStill = false;
 					}
-					if (this.position.Y > this.startPos.Y + (float)this.painDist)
+					if (this.position.Y > this.startPos.Y + this.painDist)
 					{
-						flag = false;
+						heldStill = false;
 					}
-					if (flag)
+					if (heldStill)
 					{
 						this.timer = 0f;
 						// Drips appear only in Brush mode, with drips enabled, and while the spray
@@ -313,14 +313,14 @@ namespace BelneRix
 				this.timer = 0f;
 			}
 			float scalar = 0f;
-			// Takes the analog trigger value before Markers and Decals snap num2 to 1, so
+			// Takes the analog trigger value before Markers and Decals snap trigger to 1, so
 			// alphaScalar keeps the partial pressure.
-			this.alpha = num2 / 1f;
+			this.alpha = trigger;
 			if (this.currentPaintState == PaintState.Markers)
 			{
-				if (num2 > 0.2f)
+				if (trigger > 0.2f)
 				{
-					num2 = 1f;
+					trigger = 1f;
 					if (Guide.IsTrialMode)
 					{
 						this.DemoPaintTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
@@ -332,9 +332,9 @@ namespace BelneRix
 			}
 			if (this.currentPaintState == PaintState.Decals)
 			{
-				if (num2 > 0.2f)
+				if (trigger > 0.2f)
 				{
-					num2 = 1f;
+					trigger = 1f;
 				}
 				if (this.game.controller.IsGamePadButtonDown(0, Buttons.B) && !this.game.starMenu.Enabled)
 				{
@@ -347,8 +347,7 @@ namespace BelneRix
 				{
 					this.isProgressVisible = true;
 					this.game.progressBar.SetEnabled(true);
-					float value = 0f;
-					value = this.DecalScale / (this.maxDecalSize + this.minDecalSize);
+					float value = this.DecalScale / (this.maxDecalSize + this.minDecalSize);
 					this.game.progressBar.SetText("Decal Size");
 					this.game.progressBar.SetValue(value);
 				}
@@ -361,11 +360,11 @@ namespace BelneRix
 			}
 			if (this.currentPaintState == PaintState.Brush)
 			{
-				this.game.audioManager.SetSprayVolume(num2);
+				this.game.audioManager.SetSprayVolume(trigger);
 				if (this.game.gameOptions.bVibrationEnabled)
 				{
 					// Spray rumble is capped at 0.1 however hard the trigger is pressed.
-					scalar = MathHelper.Clamp(num2, 0f, 0.1f);
+					scalar = MathHelper.Clamp(trigger, 0f, 0.1f);
 					switch (this.game.controllingPlayer)
 					{
 					case PlayerIndex.One:
@@ -384,12 +383,12 @@ namespace BelneRix
 				}
 				// The spraying flag makes the start and stop sounds fire once per press, not every
 				// frame.
-				if (num2 > 0f && !this.spraying)
+				if (trigger > 0f && !this.spraying)
 				{
 					this.game.audioManager.StartSpraying();
 					this.spraying = true;
 				}
-				if (num2 == 0f && this.spraying)
+				if (trigger == 0f && this.spraying)
 				{
 					this.game.audioManager.StopSpraying();
 					this.spraying = false;
@@ -460,7 +459,7 @@ namespace BelneRix
 		private void UpdateRollerPaint(GameTime gameTime)
 		{
 			this.bPainting = false;
-			float num = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
+			float elapsed = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
 			if (!this.game.starMenu.Enabled)
 			{
 				if (this.game.controller.IsGamePadButtonDown(0, Buttons.X))
@@ -470,12 +469,12 @@ namespace BelneRix
 				}
 				else
 				{
-					this.speed -= this.game.controller.GetGamePadRightThumbStick(0).Y * num * 30f;
+					this.speed -= this.game.controller.GetGamePadRightThumbStick(0).Y * elapsed * 30f;
 					this.bPainting = true;
 					float gamePadLeftThumbStick = this.game.controller.GetGamePadLeftThumbStick(0).X;
 					if (gamePadLeftThumbStick < -0.2f || gamePadLeftThumbStick > 0.2f)
 					{
-						this.angle += gamePadLeftThumbStick * num * 4f;
+						this.angle += gamePadLeftThumbStick * elapsed * 4f;
 					}
 				}
 			}
@@ -553,21 +552,16 @@ namespace BelneRix
 		{
 			// Linearly maps camera X from -2.24..9.1 to 0..Resolution.X. For example, X = 3.43
 			// lands at half the width.
-			float num = -2.24f;
-			float num2 = 9.1f;
-			float num3 = num2 - num;
-			float num4 = (cameraPosition.X - num) / num3;
-			float x = this.game.Resolution.X * num4;
-			this.position.X = x;
-			float num5 = -2.8f;
-			float num6 = 1.62f;
-			num3 = num6 - num5;
-			num4 = (cameraPosition.Y - num5) / num3;
-			this.position.X = x;
+			float minX = -2.24f;
+			float maxX = 9.1f;
+			float t = (cameraPosition.X - minX) / (maxX - minX);
+			this.position.X = this.game.Resolution.X * t;
+			float minY = -2.8f;
+			float maxY = 1.62f;
+			t = (cameraPosition.Y - minY) / (maxY - minY);
 			// Y is mapped the same way over -2.8..1.62 but flipped, because screen Y grows
 			// downward.
-			x = this.game.Resolution.Y - this.game.Resolution.Y * num4;
-			this.position.Y = x;
+			this.position.Y = this.game.Resolution.Y - this.game.Resolution.Y * t;
 		}
 		/// <summary>
 		/// The inverse direction: maps the pointer's screen position into the given world range. Y
@@ -576,22 +570,10 @@ namespace BelneRix
 		public Vector3 CameraToPointer(float minx, float maxx, float miny, float maxy)
 		{
 			Vector3 result = default(Vector3);
-			float num = 0f;
-			float num2 = this.game.Resolution.X;
-			float num3 = num2 - num;
-			float num4 = (this.position.X - num) / num3;
-			float num5 = maxx - minx;
-			float num6 = num5 * num4;
-			result.X = num6 + minx;
-			num = 0f;
-			num2 = this.game.Resolution.Y;
-			num3 = num2 - num;
-			num4 = (this.position.Y - num) / num3;
-			minx = miny;
-			maxx = maxy;
-			num5 = maxx - minx;
-			num6 = num5 * (1f - num4);
-			result.Y = num6 + minx;
+			float t = this.position.X / this.game.Resolution.X;
+			result.X = (maxx - minx) * t + minx;
+			t = this.position.Y / this.game.Resolution.Y;
+			result.Y = (maxy - miny) * (1f - t) + miny;
 			return result;
 		}
 		public bool IsActive()
@@ -622,7 +604,7 @@ namespace BelneRix
 				Drip drip = (Drip)this.Drips[i];
 				byte alpha = (byte)(drip.Alpha * 255f);
 				// Drawn centred on its position, in the drip's colour, with its own alpha.
-				this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)drip.Position.X, (int)drip.Position.Y, (int)drip.Size, (int)drip.Size), new Rectangle?(new Rectangle(0, 0, this.Brush.Width, this.Brush.Height)), new Color(drip.Color.R, drip.Color.G, drip.Color.B, alpha), 0f, new Vector2((float)(this.Brush.Width / 2), (float)(this.Brush.Height / 2)), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)drip.Position.X, (int)drip.Position.Y, (int)drip.Size, (int)drip.Size), new Rectangle(0, 0, this.Brush.Width, this.Brush.Height), new Color(drip.Color.R, drip.Color.G, drip.Color.B, alpha), 0f, new Vector2(this.Brush.Width / 2, this.Brush.Height / 2), SpriteEffects.None, 0f);
 				drip.Position.Y = drip.Position.Y + drip.Speed;
 				drip.Size -= 0.001f;
 				drip.Alpha -= 0.001f;
@@ -644,7 +626,7 @@ namespace BelneRix
 			{
 				return;
 			}
-			float num = this.scale;
+			float pointerSize = this.scale;
 			// The overlay spins faster as the pointer speed rises.
 			this.pointerRotation += this.brushSpeed * dt * 0.025f;
 			this.colorf -= 0.005f;
@@ -658,21 +640,21 @@ namespace BelneRix
 			// The pointer is never drawn smaller than 10 px, even for finer spray.
 			if (this.scale < 10f)
 			{
-				num = 10f;
+				pointerSize = 10f;
 			}
 			if (this.currentPaintState == PaintState.Markers)
 			{
-				this.game.spriteBatch.Draw(this.pointerTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.markerScale, (int)this.markerScale), new Rectangle?(new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), 0f, new Vector2((float)(this.pointerTex.Width / 2), (float)(this.pointerTex.Height / 2)), SpriteEffects.None, 0f);
-				this.game.spriteBatch.Draw(this.pointerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.markerScale + 5, (int)this.markerScale + 5), new Rectangle?(new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height)), this.pColor, this.pointerRotation, new Vector2((float)(this.pointerOverlayTex.Width / 2), (float)(this.pointerOverlayTex.Height / 2)), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.pointerTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.markerScale, (int)this.markerScale), new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), 0f, new Vector2(this.pointerTex.Width / 2, this.pointerTex.Height / 2), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.pointerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.markerScale + 5, (int)this.markerScale + 5), new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height), this.pColor, this.pointerRotation, new Vector2(this.pointerOverlayTex.Width / 2, this.pointerOverlayTex.Height / 2), SpriteEffects.None, 0f);
 			}
 			if (this.currentPaintState == PaintState.Brush)
 			{
-				this.game.spriteBatch.Draw(this.pointerTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)num, (int)num), new Rectangle?(new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), 0f, new Vector2((float)(this.pointerTex.Width / 2), (float)(this.pointerTex.Height / 2)), SpriteEffects.None, 0f);
-				this.game.spriteBatch.Draw(this.pointerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)num + 5, (int)num + 5), new Rectangle?(new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height)), this.pColor, this.pointerRotation, new Vector2((float)(this.pointerOverlayTex.Width / 2), (float)(this.pointerOverlayTex.Height / 2)), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.pointerTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)pointerSize, (int)pointerSize), new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), 0f, new Vector2(this.pointerTex.Width / 2, this.pointerTex.Height / 2), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.pointerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)pointerSize + 5, (int)pointerSize + 5), new Rectangle(0, 0, this.pointerTex.Width, this.pointerTex.Height), this.pColor, this.pointerRotation, new Vector2(this.pointerOverlayTex.Width / 2, this.pointerOverlayTex.Height / 2), SpriteEffects.None, 0f);
 			}
 			if (this.bBrightDotEnabled)
 			{
-				this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)num * 2, (int)num * 2), new Rectangle?(new Rectangle(0, 0, this.Brush.Width, this.Brush.Height)), new Color(255, 255, 255, 255), 0f, new Vector2((float)(this.Brush.Width / 2), (float)(this.Brush.Height / 2)), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)pointerSize * 2, (int)pointerSize * 2), new Rectangle(0, 0, this.Brush.Width, this.Brush.Height), new Color(255, 255, 255, 255), 0f, new Vector2(this.Brush.Width / 2, this.Brush.Height / 2), SpriteEffects.None, 0f);
 			}
 			if (this.currentPaintState == PaintState.Decals)
 			{
@@ -709,22 +691,22 @@ namespace BelneRix
 				}
 				if (this.DecalBrush != null)
 				{
-					this.game.spriteBatch.Draw(this.decalBack, new Rectangle((int)this.position.X, (int)this.position.Y, (int)((float)this.decalBack.Width * this.DecalScale * 4f), (int)((float)this.decalBack.Height * this.DecalScale * 4f)), new Rectangle?(new Rectangle(0, 0, this.decalBack.Width, this.decalBack.Height)), new Color(255, 255, 255, 180), this.decalRotation, new Vector2((float)(this.decalBack.Width / 2), (float)(this.decalBack.Height / 2)), this.decalSpriteEffect, 0f);
-					this.game.spriteBatch.Draw(this.DecalBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)((float)this.DecalBrush.Width * this.DecalScale), (int)((float)this.DecalBrush.Height * this.DecalScale)), new Rectangle?(new Rectangle(0, 0, this.DecalBrush.Width, this.DecalBrush.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), this.decalRotation, new Vector2((float)(this.DecalBrush.Width / 2), (float)(this.DecalBrush.Height / 2)), this.decalSpriteEffect, 0f);
+					this.game.spriteBatch.Draw(this.decalBack, new Rectangle((int)this.position.X, (int)this.position.Y, (int)(this.decalBack.Width * this.DecalScale * 4f), (int)(this.decalBack.Height * this.DecalScale * 4f)), new Rectangle(0, 0, this.decalBack.Width, this.decalBack.Height), new Color(255, 255, 255, 180), this.decalRotation, new Vector2(this.decalBack.Width / 2, this.decalBack.Height / 2), this.decalSpriteEffect, 0f);
+					this.game.spriteBatch.Draw(this.DecalBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)(this.DecalBrush.Width * this.DecalScale), (int)(this.DecalBrush.Height * this.DecalScale)), new Rectangle(0, 0, this.DecalBrush.Width, this.DecalBrush.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), this.decalRotation, new Vector2(this.DecalBrush.Width / 2, this.DecalBrush.Height / 2), this.decalSpriteEffect, 0f);
 				}
 			}
 			if (this.currentPaintState == PaintState.RollerPaint)
 			{
 				// The angle is offset by a quarter turn (π/2) so the roller's long side runs
 				// across its direction of travel.
-				this.game.spriteBatch.Draw(this.RollerBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerBrush.Height), new Rectangle?(new Rectangle(0, 0, this.RollerBrush.Width, this.RollerBrush.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), this.angle - 1.57079637f, new Vector2((float)((int)(this.rollerSize / 2f)), (float)(this.RollerBrush.Height / 2)), SpriteEffects.None, 0f);
-				this.game.spriteBatch.Draw(this.RollerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerOverlayTex.Height), new Rectangle?(new Rectangle(0, 0, this.RollerOverlayTex.Width, this.RollerOverlayTex.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), this.angle - 1.57079637f, new Vector2((float)((int)(this.rollerSize / 2f)), (float)(this.RollerOverlayTex.Height / 2)), SpriteEffects.None, 0f);
-				this.game.spriteBatch.Draw(this.RollerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerOverlayTex.Height), new Rectangle?(new Rectangle(1, 1, this.RollerOverlayTex.Width + 2, this.RollerOverlayTex.Height + 2)), this.pColor, this.angle - 1.57079637f, new Vector2((float)((int)(this.rollerSize / 2f)), (float)(this.RollerOverlayTex.Height / 2)), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.RollerBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerBrush.Height), new Rectangle(0, 0, this.RollerBrush.Width, this.RollerBrush.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), this.angle - MathHelper.PiOver2, new Vector2((int)(this.rollerSize / 2f), this.RollerBrush.Height / 2), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.RollerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerOverlayTex.Height), new Rectangle(0, 0, this.RollerOverlayTex.Width, this.RollerOverlayTex.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), this.angle - MathHelper.PiOver2, new Vector2((int)(this.rollerSize / 2f), this.RollerOverlayTex.Height / 2), SpriteEffects.None, 0f);
+				this.game.spriteBatch.Draw(this.RollerOverlayTex, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerOverlayTex.Height), new Rectangle(1, 1, this.RollerOverlayTex.Width + 2, this.RollerOverlayTex.Height + 2), this.pColor, this.angle - MathHelper.PiOver2, new Vector2((int)(this.rollerSize / 2f), this.RollerOverlayTex.Height / 2), SpriteEffects.None, 0f);
 			}
 		}
 		public void Draw(GameTime gameTime)
 		{
-			float num = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
+			float elapsed = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
 			this.initTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 			// Once a canvas exists and painting is inactive, rendering stops after 4 s and the
 			// last textures are reused.
@@ -749,7 +731,7 @@ namespace BelneRix
 				{
 					// For example, at 60 fps with scale 16 this is about 133,000 ticks (13 ms), so
 					// larger spray dabs less often.
-					this.sprayTimer = 500000f * num * this.scale;
+					this.sprayTimer = 500000f * elapsed * this.scale;
 				}
 				if (this.currentPaintState == PaintState.Markers)
 				{
@@ -757,21 +739,20 @@ namespace BelneRix
 				}
 				if (this.currentPaintState == PaintState.Decals)
 				{
-					this.sprayTimer = 10000000f * num * this.scale;
+					this.sprayTimer = 10000000f * elapsed * this.scale;
 				}
 				if (this.currentPaintState == PaintState.RollerPaint)
 				{
-					Vector2 vector = new Vector2((float)System.Math.Cos((double)this.angle), (float)System.Math.Sin((double)this.angle));
-					vector *= this.speed;
-					this.sprayTimer = 10000f * num * this.scale;
-					this.velocity.X = MathHelper.Clamp(this.velocity.X, 0f, this.game.Resolution.X);
-					this.velocity.Y = MathHelper.Clamp(this.velocity.Y, 0f, this.game.Resolution.Y);
-					// velocity holds the roller's position. It is clamped to the screen first,
-					// then moved along the current angle by speed.
-					Vector2 vector2 = this.velocity += vector;
-					this.position = vector2;
-					this.position.X = MathHelper.Clamp(this.position.X, 0f, (float)this.game.graphics.PreferredBackBufferWidth);
-					this.position.Y = MathHelper.Clamp(this.position.Y, 0f, (float)this.game.graphics.PreferredBackBufferHeight);
+					Vector2 step = new Vector2((float)System.Math.Cos(this.angle), (float)System.Math.Sin(this.angle));
+					step *= this.speed;
+					this.sprayTimer = 10000f * elapsed * this.scale;
+					this.rollerPosition.X = MathHelper.Clamp(this.rollerPosition.X, 0f, this.game.Resolution.X);
+					this.rollerPosition.Y = MathHelper.Clamp(this.rollerPosition.Y, 0f, this.game.Resolution.Y);
+					// The roller's position is clamped to the screen first, then moved along the
+					// current angle by speed.
+					this.position = this.rollerPosition += step;
+					this.position.X = MathHelper.Clamp(this.position.X, 0f, this.game.graphics.PreferredBackBufferWidth);
+					this.position.Y = MathHelper.Clamp(this.position.Y, 0f, this.game.graphics.PreferredBackBufferHeight);
 					float gamePadLeftTrigger = this.game.controller.GetGamePadLeftTrigger(0);
 					if (this.paintTimer >= this.sprayTimer)
 					{
@@ -783,40 +764,40 @@ namespace BelneRix
 						}
 						else if (gamePadLeftTrigger > 0.2f)
 						{
-							this.game.spriteBatch.Draw(this.RollerBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerBrush.Height), new Rectangle?(new Rectangle(0, 0, this.RollerBrush.Width, this.RollerBrush.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 55), this.angle - 1.57079637f, new Vector2((float)((int)(this.rollerSize / 2f)), (float)(this.RollerBrush.Height / 2)), SpriteEffects.None, 0f);
+							this.game.spriteBatch.Draw(this.RollerBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.rollerSize, this.RollerBrush.Height), new Rectangle(0, 0, this.RollerBrush.Width, this.RollerBrush.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 55), this.angle - MathHelper.PiOver2, new Vector2((int)(this.rollerSize / 2f), this.RollerBrush.Height / 2), SpriteEffects.None, 0f);
 						}
 						this.paintTimer = 0f;
 					}
 				}
 				// Each spray or marker dab gets a random rotation so repeated dabs do not show one
 				// fixed texture pattern. Decals use the player's rotation instead.
-				float num2 = (float)this.dabRandom.NextDouble();
+				float dabRotation = (float)this.dabRandom.NextDouble();
 				if (this.currentPaintState == PaintState.Decals)
 				{
-					num2 = this.decalRotation;
+					dabRotation = this.decalRotation;
 				}
 				if (this.paintTimer >= this.sprayTimer)
 				{
 					// No dab is drawn at zero alpha, which is the case when the trigger is
 					// released.
-					float num3 = this.alphaScalar * 255f;
-					if (num3 > 0f && this.PointerEnabled)
+					float dabAlpha = this.alphaScalar * 255f;
+					if (dabAlpha > 0f && this.PointerEnabled)
 					{
 						if (this.currentPaintState == PaintState.Decals)
 						{
-							this.game.spriteBatch.Draw(this.DecalBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)((float)this.DecalBrush.Width * this.DecalScale), (int)((float)this.DecalBrush.Height * this.DecalScale)), new Rectangle?(new Rectangle(0, 0, this.DecalBrush.Width, this.DecalBrush.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), num2, new Vector2((float)(this.DecalBrush.Width / 2), (float)(this.DecalBrush.Height / 2)), this.decalSpriteEffect, 0f);
+							this.game.spriteBatch.Draw(this.DecalBrush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)(this.DecalBrush.Width * this.DecalScale), (int)(this.DecalBrush.Height * this.DecalScale)), new Rectangle(0, 0, this.DecalBrush.Width, this.DecalBrush.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), dabRotation, new Vector2(this.DecalBrush.Width / 2, this.DecalBrush.Height / 2), this.decalSpriteEffect, 0f);
 							// A placed decal gives a strong rumble on controller 0.
 							this.game.controller.SetControllerVibration(0, new Vector2(2f, 2f));
 							this.paintTimer = 0f;
 						}
 						if (this.currentPaintState == PaintState.Brush)
 						{
-							this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.scale, (int)this.scale), new Rectangle?(new Rectangle(0, 0, this.Brush.Width, this.Brush.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, (byte)num3), num2, new Vector2((float)(this.Brush.Width / 2), (float)(this.Brush.Height / 2)), SpriteEffects.None, 0f);
+							this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.scale, (int)this.scale), new Rectangle(0, 0, this.Brush.Width, this.Brush.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, (byte)dabAlpha), dabRotation, new Vector2(this.Brush.Width / 2, this.Brush.Height / 2), SpriteEffects.None, 0f);
 							this.paintTimer = 0f;
 						}
 						if (this.currentPaintState == PaintState.Markers)
 						{
-							this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.markerScale, (int)this.markerScale), new Rectangle?(new Rectangle(0, 0, this.Brush.Width, this.Brush.Height)), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), num2, new Vector2((float)(this.Brush.Width / 2), (float)(this.Brush.Height / 2)), SpriteEffects.None, 0f);
+							this.game.spriteBatch.Draw(this.Brush, new Rectangle((int)this.position.X, (int)this.position.Y, (int)this.markerScale, (int)this.markerScale), new Rectangle(0, 0, this.Brush.Width, this.Brush.Height), new Color(this.brushColor.R, this.brushColor.G, this.brushColor.B, 255), dabRotation, new Vector2(this.Brush.Width / 2, this.Brush.Height / 2), SpriteEffects.None, 0f);
 							this.paintTimer = 0f;
 						}
 						this.sprayTimer = 0f;
@@ -844,10 +825,10 @@ namespace BelneRix
 			this.game.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 			// The origin is at the bottom centre, and the position matches it, so the canvas lands
 			// at 0,0 unscaled.
-			this.game.spriteBatch.Draw(this.renderTargetTex, new Vector2(this.game.Resolution.X / 2f, this.game.Resolution.Y), new Rectangle?(new Rectangle(0, 0, this.game.graphics.PreferredBackBufferWidth, this.game.graphics.PreferredBackBufferHeight)), Color.White, 0f, new Vector2(this.game.Resolution.X / 2f, this.game.Resolution.Y), 1f, SpriteEffects.None, 0f);
+			this.game.spriteBatch.Draw(this.renderTargetTex, new Vector2(this.game.Resolution.X / 2f, this.game.Resolution.Y), new Rectangle(0, 0, this.game.graphics.PreferredBackBufferWidth, this.game.graphics.PreferredBackBufferHeight), Color.White, 0f, new Vector2(this.game.Resolution.X / 2f, this.game.Resolution.Y), 1f, SpriteEffects.None, 0f);
 			if (this.PointerEnabled)
 			{
-				this.DrawPointer(num);
+				this.DrawPointer(elapsed);
 			}
 			this.game.spriteBatch.End();
 			this.game.GraphicsDevice.SetRenderTarget(0, null);

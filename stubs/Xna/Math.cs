@@ -6,6 +6,7 @@ namespace Microsoft.Xna.Framework
     public static class MathHelper
     {
         public const float Pi = (float)Math.PI;
+        public const float PiOver2 = (float)(Math.PI / 2);
 
         public static float Clamp(float value, float min, float max)
         {

@@ -112,8 +112,8 @@ namespace BelneRix
             float elapsed = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
             sinTimeY += elapsed * 1f;
             sinTimeX += elapsed * 2f;
-            position.X += (float)Math.Sin((double)sinTimeY) * 10f * elapsed;
-            position.Y += (float)Math.Sin((double)sinTimeX) * 20f * elapsed;
+            position.X += (float)Math.Sin(sinTimeY) * 10f * elapsed;
+            position.Y += (float)Math.Sin(sinTimeX) * 20f * elapsed;
 
             // SaveState restores the device state after End, so other drawing is unaffected.
             game.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);

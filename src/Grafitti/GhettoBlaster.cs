@@ -309,7 +309,7 @@ namespace Grafitti
                 // into a 240 s song gives 0.375. It indexes cpl with currentplayingsong, not pl
                 // with currentsong, because browsing may have moved pl and currentsong since
                 // playback began.
-                double pos = (double)MediaPlayer.PlayPosition.TotalSeconds / (double)cpl.Songs[currentplayingsong].Duration.TotalSeconds;
+                double pos = MediaPlayer.PlayPosition.TotalSeconds / cpl.Songs[currentplayingsong].Duration.TotalSeconds;
                 return (float)pos;
             }
 
@@ -578,8 +578,8 @@ namespace Grafitti
             // around their starting offsets.
             sinTimeY += Elapsed * 1.0f;
             sinTimeX += Elapsed * 2.0f;
-            yD += (float)Math.Sin((double)sinTimeY) * 10.0f * Elapsed;
-            xD += (float)Math.Sin((double)sinTimeX) * 20.0f * Elapsed;
+            yD += (float)Math.Sin(sinTimeY) * 10.0f * Elapsed;
+            xD += (float)Math.Sin(sinTimeX) * 20.0f * Elapsed;
             //Wings
             game.spriteBatch.Draw(TapeWings,
                 new Vector2(50.0f + xD, 50.0f + yD),

@@ -2384,13 +2384,13 @@ namespace BelneRix
             if (switchingFromTrainMode > 0)
             {
 
-                Vector3 temp1 = new Vector3(-2.503f, -0.668f, -0.109f);
+                Vector3 arrowPoint = new Vector3(-2.503f, -0.668f, -0.109f);
 
                 Viewport viewport = graphics.GraphicsDevice.Viewport;
 
                 // Projects a fixed world point onto the screen so the switch arrow is drawn at the
                 // edge of the canvas.
-                Vector3 pos = viewport.Project(temp1, camera.ProjectionMatrix,
+                Vector3 pos = viewport.Project(arrowPoint, camera.ProjectionMatrix,
                                                camera.ViewMatrix, Matrix.Identity);
 
 
@@ -2399,11 +2399,11 @@ namespace BelneRix
             if (switchingFromWallMode > 0)
             {
 
-                Vector3 temp1 = new Vector3(-12.43f, -0.668f, -4.771f);
+                Vector3 arrowPoint = new Vector3(-12.43f, -0.668f, -4.771f);
 
                 Viewport viewport = graphics.GraphicsDevice.Viewport;
 
-                Vector3 pos = viewport.Project(temp1, camera.ProjectionMatrix,
+                Vector3 pos = viewport.Project(arrowPoint, camera.ProjectionMatrix,
                                                camera.ViewMatrix, Matrix.Identity);
 
 

@@ -408,32 +408,32 @@ namespace BelneRix
 				{
 					this.isProgressVisible = true;
 					this.game.progressBar.SetEnabled(true);
-					float value2 = 0f;
+					float speedBarValue = 0f;
 					if (this.currentPaintState == PaintState.Brush)
 					{
 						// Divides by 800, the default maxBrushSpeed, so the bar reads 0..1 over
 						// that range.
-						value2 = this.userBrushSpeed / 800f;
+						speedBarValue = this.userBrushSpeed / 800f;
 						this.game.progressBar.SetText("Brush Speed");
 					}
 					if (this.currentPaintState == PaintState.Markers)
 					{
-						value2 = this.userBrushSpeed / 800f;
+						speedBarValue = this.userBrushSpeed / 800f;
 						this.game.progressBar.SetText("Marker Speed");
 					}
-					this.game.progressBar.SetValue(value2);
+					this.game.progressBar.SetValue(speedBarValue);
 				}
 				if (this.game.controller.IsGamePadButtonDown(0, Buttons.X) && !this.game.starMenu.Enabled)
 				{
 					this.isProgressVisible = true;
 					this.game.progressBar.SetEnabled(true);
-					float value3 = 0f;
+					float sizeBarValue = 0f;
 					if (this.currentPaintState == PaintState.Brush)
 					{
 						this.userScale += this.game.controller.GetGamePadLeftThumbStick(0).X * 4f;
 						// Maps userScale's -150..150 range onto the bar's 0..1. For example, 0
 						// gives 0.5.
-						value3 = (this.userScale + 150f) / 300f;
+						sizeBarValue = (this.userScale + 150f) / 300f;
 						this.game.progressBar.SetText("Brush Size");
 					}
 					if (this.currentPaintState == PaintState.Markers)
@@ -441,10 +441,10 @@ namespace BelneRix
 						this.markerScale += this.game.controller.GetGamePadLeftThumbStick(0).X;
 						// Maps minMarkerSize..maxMarkerSize (6..30) onto 0..1. For example, 18
 						// gives 0.5.
-						value3 = (this.markerScale - this.minMarkerSize) / (this.maxMarkerSize - this.minMarkerSize);
+						sizeBarValue = (this.markerScale - this.minMarkerSize) / (this.maxMarkerSize - this.minMarkerSize);
 						this.game.progressBar.SetText("Marker Size");
 					}
-					this.game.progressBar.SetValue(value3);
+					this.game.progressBar.SetValue(sizeBarValue);
 				}
 			}
 			if (!this.isProgressVisible)
@@ -471,10 +471,10 @@ namespace BelneRix
 				{
 					this.speed -= this.game.controller.GetGamePadRightThumbStick(0).Y * elapsed * 30f;
 					this.bPainting = true;
-					float gamePadLeftThumbStick = this.game.controller.GetGamePadLeftThumbStick(0).X;
-					if (gamePadLeftThumbStick < -0.2f || gamePadLeftThumbStick > 0.2f)
+					float steering = this.game.controller.GetGamePadLeftThumbStick(0).X;
+					if (steering < -0.2f || steering > 0.2f)
 					{
-						this.angle += gamePadLeftThumbStick * elapsed * 4f;
+						this.angle += steering * elapsed * 4f;
 					}
 				}
 			}

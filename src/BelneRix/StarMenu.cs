@@ -513,11 +513,11 @@ namespace BelneRix
 
 			MODELMatrix *= Matrix.CreateRotationY(spin);
 
-			Vector3 vector2 = game.graphics.GraphicsDevice.Viewport.Unproject(new Vector3(512, 384, 0), game.camera.ProjectionMatrix, game.camera.ViewMatrix, Matrix.Identity);
+			Vector3 screenCenter = game.graphics.GraphicsDevice.Viewport.Unproject(new Vector3(512, 384, 0), game.camera.ProjectionMatrix, game.camera.ViewMatrix, Matrix.Identity);
 
 			// Offsets are along the camera's own axes, so X/Y/Z in a slot position are
 			// screen-relative: right, up and towards the viewer.
-			MODELMatrix.Translation = addpos + MenuPosition + vector2 - game.camera.ZAxis * position.Z + game.camera.XAxis * position.X + game.camera.YAxis * position.Y;
+			MODELMatrix.Translation = addpos + MenuPosition + screenCenter - game.camera.ZAxis * position.Z + game.camera.XAxis * position.X + game.camera.YAxis * position.Y;
 
 			view = game.camera.ViewMatrix;
 			projection = game.camera.ProjectionMatrix;
@@ -604,9 +604,9 @@ namespace BelneRix
 
 			// Unprojects the point (512, 384) on the near plane, the centre of a 1024x768 view, so
 			// the menu follows the camera. The same 512 is used for the text in Draw.
-			Vector3 vector2 = game.graphics.GraphicsDevice.Viewport.Unproject(new Vector3(512, 384, 0), game.camera.ProjectionMatrix, game.camera.ViewMatrix, Matrix.Identity);
+			Vector3 screenCenter = game.graphics.GraphicsDevice.Viewport.Unproject(new Vector3(512, 384, 0), game.camera.ProjectionMatrix, game.camera.ViewMatrix, Matrix.Identity);
 
-            MODELMatrix.Translation = addpos + MenuPosition + vector2 - game.camera.ZAxis * position.Z + game.camera.XAxis * position.X + game.camera.YAxis * position.Y;
+            MODELMatrix.Translation = addpos + MenuPosition + screenCenter - game.camera.ZAxis * position.Z + game.camera.XAxis * position.X + game.camera.YAxis * position.Y;
 
 			foreach (ModelMesh mesh in model.Meshes)
 			{
@@ -968,7 +968,7 @@ namespace BelneRix
 
 			// TimeSpan ticks are 100 ns, so this is elapsed seconds. A 60 Hz frame of 166,667
 			// ticks gives about 0.0167.
-			float d2 = gameTime.ElapsedGameTime.Ticks / (float)10000000;
+			float d2 = gameTime.ElapsedGameTime.Ticks / 10000000f;
 
 			sinTimeY += d2 * 2;
 			sinTimeX += d2 * 1;
@@ -1037,7 +1037,7 @@ namespace BelneRix
 		#region Draw Nozzles
 		private void DrawNozzles(GameTime gameTime)
 		{
-            float d2 = gameTime.ElapsedGameTime.Ticks / (float)10000000;
+            float d2 = gameTime.ElapsedGameTime.Ticks / 10000000f;
 			
 			movePos.X *= 0.98f;
 			movePos.Y *= 0.8f;
@@ -1075,7 +1075,7 @@ namespace BelneRix
 			if (!Visible)
 				return;
             
-			float d2 = gameTime.ElapsedGameTime.Ticks / (float)10000000;
+			float d2 = gameTime.ElapsedGameTime.Ticks / 10000000f;
             
 
 			// SaveState restores the device's render states after the backdrop, so the 3D drawing

@@ -63,7 +63,9 @@ namespace BelneRix.Tests
             {
                 string saves = Path.Combine(folder, "SavedGames", "BELNERIX");
                 // A photo, a dab at (400, 300), then Storage (three downs) and Save Game.
-                string save = ToCamera + "2 A\n10\n2 B\n30\n30 LeftTrigger\n10\n2 Start\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 A\n30\n2 DPadDown\n30\n2 A\n60\n";
+                // The worker threads wait for the lock that every frame takes, up to 100 ms in a
+                // loop that never sleeps, so each script ends with 600 frames for them.
+                string save = ToCamera + "2 A\n10\n2 B\n30\n30 LeftTrigger\n10\n2 Start\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 A\n30\n2 DPadDown\n30\n2 A\n600\n";
                 using (GameRun run = new GameRun(save, trial: false))
                 {
                     WaitFor(() => File.Exists(Path.Combine(saves, "PhotoCount")) && !run.Game.isSaving);
@@ -86,7 +88,7 @@ namespace BelneRix.Tests
                 }
 
                 // Clean the wall, then Storage, Load Game.
-                string load = GameRun.ToGame + "2 LeftStick\n30\n2 A\n30\n2 Start\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 A\n30\n2 A\n60\n";
+                string load = GameRun.ToGame + "2 LeftStick\n30\n2 A\n30\n2 Start\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 DPadDown\n30\n2 A\n30\n2 A\n600\n";
                 using (GameRun run = new GameRun(load, trial: false))
                 {
                     Assert.Contains("Clean Wall", run.Output);

@@ -9,7 +9,9 @@ namespace BelneRix.Tests
         static readonly string[] Assets = { "UI/tool_mainmenu", "UI/tool_movebrush", "UI/tool_spray" };
 
         /// <summary>
-        /// Gives the first tooltips' placeholder pictures colours of their own.
+        /// Gives the first tooltips' placeholder pictures colours of their own. The intro's splats
+        /// fade one at a time into the first seconds of GAME and are drawn over the tooltips, so
+        /// their art is made clear.
         /// </summary>
         static void Colour(Demo game)
         {
@@ -17,6 +19,7 @@ namespace BelneRix.Tests
             {
                 GameRun.Fill(game.Content.Load<Texture2D>(Assets[i]), Colours(i));
             }
+            GameRun.Fill(game.Content.Load<Texture2D>("Decals/splat_06"), new Color(0, 0, 0, 0));
         }
 
         static Color Colours(int i)

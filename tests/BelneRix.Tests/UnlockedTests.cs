@@ -9,7 +9,7 @@ using Xunit;
 namespace BelneRix.Tests
 {
     /// <summary>
-    /// Jobs behind the trial check: each test switches the trial off in its own code.
+    /// Parts of the game behind the trial check: each test switches the trial off in its own code.
     /// </summary>
     public class UnlockedTests
     {
